@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CustomStoreKitEventListener : MonoBehaviour
+{
+	[SerializeField]
+	private GameObject m_SendObj;
+}
