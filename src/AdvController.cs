@@ -74,25 +74,25 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 	//==============================================================
 	void Awake()
 	{
-		m_SptCmd.Add("メッセージ", new AdvCommand.CommandMessage());
-		m_SptCmd.Add("背景", new AdvCommand.CommandBg());
-		m_SptCmd.Add("キャラクタ", new AdvCommand.CommandCharacter());
-		m_SptCmd.Add("メッセージボード", new AdvCommand.CommandMessageBoard());
-		m_SptCmd.Add("スチル", new AdvCommand.CommandStill());
-		m_SptCmd.Add("BGM", new AdvCommand.CommandBGM());
-		m_SptCmd.Add("SE", new AdvCommand.CommandSE());
-		m_SptCmd.Add("ボイス", new AdvCommand.CommandVoice());
-		m_SptCmd.Add("エフェクト", new AdvCommand.CommandEffect());
-		m_SptCmd.Add("ムービー", new AdvCommand.CommandMovie());
-		m_SptCmd.Add("音声シナリオ開始", new AdvCommand.CommandVoiceScenario());
-		m_SptCmd.Add("音声ドラマ開始", new AdvCommand.CommandVoiceDrama());
-		m_SptCmd.Add("ラベル", new AdvCommand.CommandLabel());
-		m_SptCmd.Add("オートセーブ", new AdvCommand.CommandAutoSave());
-		m_SptCmd.Add("選択分岐", new AdvCommand.CommandBranch());
-		m_SptCmd.Add("条件分岐", new AdvCommand.CommandConditionalBranch());
-		m_SptCmd.Add("キャラクター選択", new AdvCommand.CommandSelectChara());
-		m_SptCmd.Add("章開始", new AdvCommand.CommandChapterStart());
-		m_SptCmd.Add("パラメータ", new AdvCommand.CommandParameters());
+		m_SptCmd.Add("メッセージ", new CommandMessage());
+		m_SptCmd.Add("背景", new CommandBg());
+		m_SptCmd.Add("キャラクタ", new CommandCharacter());
+		m_SptCmd.Add("メッセージボード", new CommandMessageBoard());
+		m_SptCmd.Add("スチル", new CommandStill());
+		m_SptCmd.Add("BGM", new CommandBGM());
+		m_SptCmd.Add("SE", new CommandSE());
+		m_SptCmd.Add("ボイス", new CommandVoice());
+		m_SptCmd.Add("エフェクト", new CommandEffect());
+		m_SptCmd.Add("ムービー", new CommandMovie());
+		m_SptCmd.Add("音声シナリオ開始", new CommandVoiceScenario());
+		m_SptCmd.Add("音声ドラマ開始", new CommandVoiceDrama());
+		m_SptCmd.Add("ラベル", new CommandLabel());
+		m_SptCmd.Add("オートセーブ", new CommandAutoSave());
+		m_SptCmd.Add("選択分岐", new CommandBranch());
+		m_SptCmd.Add("条件分岐", new CommandConditionalBranch());
+		m_SptCmd.Add("キャラクター選択", new CommandSelectChara());
+		m_SptCmd.Add("章開始", new CommandChapterStart());
+		m_SptCmd.Add("パラメータ", new CommandParameters());
 		
 
 		m_SptCmdSaveCheck.Add("メッセージ"		, false);
@@ -144,9 +144,9 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 					SingletonMonoBehaviour<Applications>.Instance.saveInGame = false;
 					m_AdvCtrlState.m_Command = m_SceneData.GetCommand(m_iCommandCount);
 					
-					// A command whose Status is not NONE is not run; it goes straight to END_CHECK
+					// A command whose Status is not ENABLE is not run; it goes straight to END_CHECK
 					// and the counter moves on.
-					if(m_AdvCtrlState.m_Command.Status != CommandBase.eStatus.NONE)
+					if(m_AdvCtrlState.m_Command.Status != CommandBase.COMMAND_STATUS.ENABLE)
 					{
 						m_eStateType = eStateType.END_CHECK;
 					}
@@ -184,7 +184,7 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 								CommandBase tCommand = m_AdvCtrlState.m_Command;
 								while(tCommand != null && tCommand.Type == "選択分岐")
 								{
-									if(tCommand.Status == CommandBase.eStatus.NONE){
+									if(tCommand.Status == CommandBase.COMMAND_STATUS.ENABLE){
 										// 実行コマンドを退避
 										m_AdvCtrlState.m_BranchCommandList.Add(tCommand);
 									}
@@ -220,7 +220,7 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 								CommandBase tCommand = m_AdvCtrlState.m_Command;
 								while(tCommand != null && tCommand.Type == "キャラクター選択")
 								{
-									if(tCommand.Status == CommandBase.eStatus.NONE){
+									if(tCommand.Status == CommandBase.COMMAND_STATUS.ENABLE){
 										// 実行コマンドを退避
 										m_AdvCtrlState.m_BranchCommandList.Add(tCommand);
 									}
@@ -382,7 +382,7 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 			for (int i = m_iCommandCount; i >= 0; i--)
 			{
 				m_AdvCtrlState.m_Command = m_SceneData.GetCommand(i);
-				if (m_AdvCtrlState.m_Command.Status == CommandBase.eStatus.NONE)
+				if (m_AdvCtrlState.m_Command.Status == CommandBase.COMMAND_STATUS.ENABLE)
 				{
 					string strKey = m_AdvCtrlState.m_Command.Type;
 					if (m_AdvCtrlState.m_Command.Type == "キャラクタ")

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using TableData;
-using Manager;
-using TapEffectNamespace;
 using ADVGameEditorScript;
 using System.IO;
 

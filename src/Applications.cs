@@ -574,7 +574,7 @@ public class Applications : SingletonMonoBehaviour<Applications>
     /// <param name="tLabel">ラベル</param>
     /// <param name="tValue">値</param>
     /// <returns>true:成功 false:失敗</returns>
-    public bool GA_LogEvent(string tCategory, string tAction, string tLabel, int tValue)
+    public bool GA_LogEvent(string tCategory, string tAction, string tLabel, int tValue = 0)
     {
         if (m_GoogleAnalytics == null)
         {
@@ -903,9 +903,9 @@ public class Applications : SingletonMonoBehaviour<Applications>
     /// </summary>
     private void DeleteLocalPlayerData()
     {
-        PlayerPrefs.DeleteKey("Surname");
+        PlayerPrefs.DeleteKey("SurName");
         PlayerPrefs.DeleteKey("FirstName");
-        PlayerPrefs.DeleteKey("Petname");
+        PlayerPrefs.DeleteKey("PetName");
         PlayerPrefs.DeleteKey("NameFlag");
         PlayerPrefs.DeleteKey("FirstNameEntry");
 
@@ -1035,7 +1035,7 @@ public class Applications : SingletonMonoBehaviour<Applications>
         AppConfigTableData tAppConfig = AppConfigTableDataManager.Instance.GetData("default");
 
         // 苗字 //
-        string strname = PlayerPrefs.GetString("Surname", string.Empty);
+        string strname = PlayerPrefs.GetString("SurName", string.Empty);
         if (string.IsNullOrEmpty(strname))
         {
             m_AppUserData.strSurName = tAppConfig.strSurName;
@@ -1057,7 +1057,7 @@ public class Applications : SingletonMonoBehaviour<Applications>
         }
 
         // 呼び名 //
-        strname = PlayerPrefs.GetString("Petname", string.Empty);
+        strname = PlayerPrefs.GetString("PetName", string.Empty);
         if (string.IsNullOrEmpty(strname))
         {
             m_AppUserData.strPetName = tAppConfig.strPetName;
@@ -1484,6 +1484,15 @@ public class Applications : SingletonMonoBehaviour<Applications>
         DEVELOPMENT,
         STAGING,
         PRODUCTION,
+        URL = AUTOMATIC,    // the resource URL the server sends
+    }
+
+    /// <summary>
+    /// What the app is doing, kept in iState (-1 none, 1 voice part)
+    /// </summary>
+    public enum eApp
+    {
+        ADV,    // a special scenario started from the album
     }
 
 }

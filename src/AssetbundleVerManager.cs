@@ -359,6 +359,11 @@ public class AssetbundleVerManager : SingletonMonoBehaviour<AssetbundleVerManage
 		m_ErrorDialog = false;
 	}
 	
+	// OK of the dialog shown for an empty list: close it and let the download loop retry.
+	private void OnClickResidentDialogOkButtonOfFileDownload( BaseDialogWindow.SelectType type )
+	{
+		OnClickDLError( type );
+	}
 	
 	// ,(カンマ)で数値分割した文字列をdicにセットする.
 	public static void SetVerDictionary( string strBase, Dictionary<string, int> dic )

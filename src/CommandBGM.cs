@@ -7,7 +7,7 @@ using ADVGameEditorScript;
 using AdvCommand;
 
 //BGMを演出するクラス
-public class CommandBGM : CommandBase
+public class CommandBGM : AdvCommand.CommandBase
 {
 	
 	//======================================================

@@ -6,7 +6,7 @@ using UnityEngine;
 using ADVGameEditorScript;
 using AdvCommand;
 
-public class CommandBg : CommandBase
+public class CommandBg : AdvCommand.CommandBase
 {
 	//処理タイプ
 	private eAction m_type;

@@ -6,7 +6,7 @@ using ADVGameEditorScript;
 using AdvCommand;
 
 //選択肢
-public class CommandBranch : CommandBase
+public class CommandBranch : AdvCommand.CommandBase
 {
 	//セーブデータから復帰したかのフラグ
 	private bool m_RecoveryFromSaveData;

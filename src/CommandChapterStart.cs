@@ -4,7 +4,7 @@ using ADVGameEditorScript;
 using AdvCommand;
 
 //章開始
-public class CommandChapterStart : CommandBase
+public class CommandChapterStart : AdvCommand.CommandBase
 {
 	//セーブデータから復帰したかのフラグ
 	private bool m_RecoveryFromSaveData;

@@ -6,7 +6,7 @@ using UnityEngine;
 using ADVGameEditorScript;
 using AdvCommand;
 
-public class CommandCharacter : CommandBase
+public class CommandCharacter : AdvCommand.CommandBase
 {
 	//処理タイプ
 	private eAction m_type;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GcmUtil;
 
 /// <summary>
 /// コマンド 条件分岐

@@ -83,4 +83,9 @@ public enum SceneID {
 	CHARA_SELECT,			//キャラ選択
 	//パート・サマリー
 	VOICE_PART_START_SELECT,	//ボイスパート開始選択
+	// Named by callers but with no scene of their own; appended so no scene is renumbered.
+	DEFAULT,
+	MY_CAST,
+	MY_PROFILE,
+	VOICE_PART_RANKING,
 }

@@ -55,7 +55,7 @@ public class GameToADVScene : BaseScene
 			if (m_App.AppUserData.iVoiceStartSelectId != -1)//チュートリアル入った
 			{
 				m_App.AppUserData.iVoiceStartSelectId = -1;
-				if (m_App.AppUserData.eVoiceStartSelect == ePlayMode.TURINING)
+				if (m_App.AppUserData.eVoiceStartSelect == AppUserData.eSelect.YES)
 				{
 					m_App.AppUserData.bVoiceScenarioFlag = true;
 				}

@@ -1,5 +1,4 @@
 using System.Collections;
-using GameDataDownLoad;
 using TableData;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameDataDownLoad;
-using TutorialDataName;
 using UnityEngine;
 using System;
 

@@ -6,7 +6,7 @@ using VoicePartStartSelect;
 /// イベントパス説明用ウインドウ管理クラス
 /// </summary>
 public class VoicePartStartSelectEventPassHelpWinManager
- : HelpWinManager 
+ : VoicePartStartSelect.HelpWinManager 
 {
 	// Use this for initialization
 	IEnumerator Start () 

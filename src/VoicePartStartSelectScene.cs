@@ -748,6 +748,14 @@ internal static class StaticDataInfo
 		NORMAL,
 		HARLEM
 	};
+
+	// Codes set when a request fails to send (the values ServerManager and the callers' loops expect)
+	public enum ERROR
+	{
+		ANY					= BaseReceiver.eErrorType.SEND_NONE_ERROR,	// -1
+		AS_STILL			= BaseReceiver.eErrorType.STILL_ERROR,		// 3008
+		SS_COMMUNICATION	= BaseReceiver.eErrorType.SEND_START_ERROR,	// -2
+	};
 }
 internal static class StaticDataURL
 {
@@ -887,6 +895,58 @@ internal static class StaticDataURL
 		PURCHASE_GET,				//(36) 初回課金チェック
 	};
 
+	// Other names the callers give the slots of eType (each member has its slot's value)
+	public enum URL
+	{
+		GAME_START_UP			= eType.START_UP,
+		TOP_PBOX				= eType.TOP_P_BOX,
+		TOP_GIFT_GET			= eType.TOP_GIFT_GET,
+		OPENING_SELECT_LOAD		= eType.START_SAVE_SELECT,
+		TOP						= eType.TOP,
+		OPENING_START_SELECT2	= eType.START_SELECT,
+		SERIAL_CODE_SENDING		= eType.SERIAL_CODE_SENDING,
+		SERIAL_CODE				= eType.SERIAL_CODE,
+		STORY_SELECT_READ		= eType.STILL,
+		SERIAL_CLEAR_INFO		= eType.SERIAL_CLEAR,
+		PURCHASEGET_INFO		= eType.PURCHASE_GET,
+	};
+
+	public enum URL_TYPE
+	{
+		DATA_SAVE				= eType.ADV_SAVE_CHECK,
+		DATA_AUTOSAVE			= eType.ADV_AUTO_SAVE,
+		DATA_INTIMACY_OPEN		= eType.ADV_CLOSENESS,
+		DATA_ALBUM				= eType.ALBUM,
+		DRAW_START				= eType.VOICE_PART_TICKET_GET,
+		VOICE_CHECK				= eType.VOICE_PART_TICKET_USE,
+		BUY_SELECT				= eType.BUY_SELECT,
+		BUY_TO_SELECT			= eType.BUY_SELECT_AFTER,
+		ASSETBUNDLE_VERSION		= eType.ASSETBUNDLE_URL,
+		ACCESS_INFO				= eType.ACCESS_URL,
+	};
+
+	public enum emURL
+	{
+		EM_DATA_TAKEOVER_CODE_CHECK		= eType.DATA_TAKEOVER_CODE_CHECK,
+		EM_DATA_TAKEOVER_INPUT_CHECK	= eType.DATA_TAKEOVER_INPUT_CHECK,
+		EM_INFORMATION_NOTICE			= eType.NOTICE,
+		EM_EVENT_LOAD_DATA				= eType.EVENT_SAVE_DATA_GET,
+		EM_EVENT_SAVE_DATA_SET			= eType.EVENT_SAVE_DATA_SAVE,
+		EM_USER_MENU_LINK_DATA			= eType.LINK_URL,
+		EM_PRESENTS_COUNT				= eType.PRESENT_NUM,
+		EM_HELP_NOTICE_DATA				= eType.HELP,
+		EM_MOVIE_DATA					= eType.MOVIE,
+		EM_EVENT_CLEAR_INFO				= eType.EVENT_CLEAR,
+		EM_USER_UPDATE_NAME				= eType.UPDATE_NAME,
+	};
+
+	public enum eURL
+	{
+		USER_INFO_GET			= eType.USER_INFO,
+		ICON_ALBUM				= eType.ALBUM_NEW,
+		ICON_TICKET				= eType.TICKET_NEW,
+	};
+
 	//送信先URLの取得
 	public static string strURL(int tIndex)
 	{
@@ -924,6 +984,11 @@ internal static class StaticDataURL
 
 		return url + m_strURL[tIndex];
 	}
+	// The same, selected by one of the other names of the slots
+	public static string strURL(URL tType) { return strURL((int)tType); }
+	public static string strURL(URL_TYPE tType) { return strURL((int)tType); }
+	public static string strURL(emURL tType) { return strURL((int)tType); }
+	public static string strURL(eURL tType) { return strURL((int)tType); }
 		
 	//フォルダの取得・管理
 	public static string GetDataFolderPath()

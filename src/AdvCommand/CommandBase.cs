@@ -23,13 +23,15 @@ namespace AdvCommand
 		
 		/// <summary>
 		/// Result of SetSaveDataInfo: PLAY means call again next frame; YES means restored; NO
-		/// means nothing was applied.
+		/// means nothing was applied; RETRY means the resource was missing (the caller treats it
+		/// like NO).
 		/// </summary>
 		public enum eSaveInfoState
 		{
 			PLAY = 0,
 			YES,
 			NO,
+			RETRY,
 		};
 		
 		public CommandBase()

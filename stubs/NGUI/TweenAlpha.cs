@@ -1,0 +1,45 @@
+// Small stand-in for the NGUI kit's TweenAlpha: tweens the alpha of the widget or panel (UIRect) on its
+// GameObject; with none there, it keeps the value itself.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	UIRect mRect;
+	float mAlpha = 1f;
+
+	public float value
+	{
+		get
+		{
+			UIRect rect = Rect();
+			return rect != null ? rect.alpha : mAlpha;
+		}
+		set
+		{
+			mAlpha = value;
+			UIRect rect = Rect();
+			if (rect != null)
+			{
+				rect.alpha = value;
+			}
+		}
+	}
+
+	// Looked up as UIRect so that a placeholder GameObject is not given a new widget by the lookup.
+	UIRect Rect()
+	{
+		if (mRect == null)
+		{
+			mRect = GetComponent<UIRect>();
+		}
+		return mRect;
+	}
+
+	protected override void OnUpdate(float factor)
+	{
+		value = from + (to - from) * factor;
+	}
+}

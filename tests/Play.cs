@@ -1,0 +1,48 @@
+// Test helpers: boot the game from scene 0 through the host, in-process, on a device folder of its own.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	public static string NewDevice()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"), "device");
+	}
+
+	// Boots on the device folder (a new one: first launch) and runs until the scene is loaded.
+	public static GameHost Boot(string scene, string device = null)
+	{
+		GameHost host = new GameHost();
+		host.Boot(device ?? NewDevice());
+		To(host, scene);
+		return host;
+	}
+
+	public static void To(GameHost host, string scene)
+	{
+		Assert.True(host.RunUntil(() => host.SceneName == scene), "stuck in " + host.SceneName + "\n" + string.Join("\n", Engine.Errors));
+		host.Wait(3f);
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Taps (or types) and says nothing went wrong.
+	public static void Do(GameHost host, string command)
+	{
+		Assert.Equal("", host.Exec(command));
+	}
+
+	// A copy of data/ whose server content the test changes (the resources stay shared).
+	public static string DataWith(Func<string, string> content)
+	{
+		string real = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../data"));
+		string copy = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(copy, "server"));
+		Directory.CreateSymbolicLink(Path.Combine(copy, "res"), Path.Combine(real, "res"));
+		File.WriteAllText(Path.Combine(copy, "server", "content.json"), content(File.ReadAllText(Path.Combine(real, "server", "content.json"))));
+		return copy;
+	}
+}
