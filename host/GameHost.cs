@@ -96,7 +96,7 @@ public partial class GameHost
 		return true;
 	}
 
-	// One typed line: tap Class.Method [arg] | type Object text | show | wait seconds | quit
+	// One typed line: tap Class.Method [arg] | type Object text (or slider value) | show | wait seconds | quit
 	public string Exec(string line)
 	{
 		string[] parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -135,6 +135,12 @@ public partial class GameHost
 		string className = parts[0].Substring(0, dot);
 		string methodName = parts[0].Substring(dot + 1);
 		Component c = ActiveComponent(className);
+		MonoBehaviour starter = c as MonoBehaviour;
+		// A hidden window's OpenWindow: a button of the scene starts it (as the scenes start their windows).
+		if (c == null && methodName == "OpenWindow") {
+			c = Engine.Objects.Where(o => !o.activeInHierarchy).SelectMany(Engine.ComponentsOf).LastOrDefault(x => x.GetType().Name == className);
+			starter = (MonoBehaviour)ActiveComponent(s_SceneClasses[Application.loadedLevel].Name);
+		}
 		if (c == null) {
 			return "no active " + className;
 		}
@@ -146,23 +152,39 @@ public partial class GameHost
 		if (m == null) {
 			return "no method " + parts[0];
 		}
+		// A button the scene table wired to the handler is pressed as a finger presses it.
+		UIButton button = parts.Length > 1 ? null : Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(Engine.ComponentsOf)
+			.OfType<UIButton>().FirstOrDefault(b => b.onClick.Any(d => d.target == (object)c && d.methodName == methodName));
+		if (button != null) {
+			button.gameObject.SendMessage("OnPress", true);
+			button.gameObject.SendMessage("OnPress", false);
+			button.gameObject.SendMessage("OnClick");
+			return "";
+		}
 		object[] args = parts.Length > 1 ? new[] { Convert(parts[1], m.GetParameters()[0].ParameterType) } : new object[0];
 		object result = m.Invoke(c, args);
 		if (result is IEnumerator) {
-			((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
+			starter.StartCoroutine((IEnumerator)result);
 		}
 		return "";
 	}
 
-	// Typing into the UIInput of that object.
+	// Typing into the UIInput of that object, or dragging its slider to the value (0 to 1).
 	public string Type(string objectName, string text)
 	{
-		UIInput input = Engine.Objects.Where(o => o.activeInHierarchy && o.name == objectName)
-			.SelectMany(Engine.ComponentsOf).OfType<UIInput>().FirstOrDefault();
-		if (input == null) {
+		Component[] found = Engine.Objects.Where(o => o.activeInHierarchy && o.name == objectName)
+			.SelectMany(Engine.ComponentsOf).ToArray();
+		UIInput input = found.OfType<UIInput>().FirstOrDefault();
+		UIProgressBar slider = found.OfType<UIProgressBar>().FirstOrDefault();
+		if (input != null) {
+			input.value = text;
+		}
+		else if (slider != null) {
+			slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+		}
+		else {
 			return "no input " + objectName;
 		}
-		input.value = text;
 		return "";
 	}
 

@@ -2,6 +2,7 @@
 // scene is its scene class on a blank placeholder object; the engine stand-in gives the children and
 // components the code asks for. Only what a placeholder can't give is set here.
 using System;
+using System.Linq;
 using UnityEngine;
 
 public partial class GameHost
@@ -47,10 +48,11 @@ public partial class GameHost
 			BuildPersistent();
 		}
 		GameObject root = Placeholder(SceneNames[index], s_SceneClasses[index]);
-		System.Reflection.MethodInfo wire = typeof(GameHost).GetMethod("Wire" + SceneNames[index],
-			System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-		if (wire != null) {
-			wire.Invoke(null, new object[] { root });
+		// Wire<SceneName> and Wire<SceneName>_<part> (one per area of the table), in name order.
+		string wire = "Wire" + SceneNames[index];
+		foreach (System.Reflection.MethodInfo m in typeof(GameHost).GetMethods(System.Reflection.BindingFlags.Static
+			| System.Reflection.BindingFlags.NonPublic).Where(m => m.Name == wire || m.Name.StartsWith(wire + "_")).OrderBy(m => m.Name)) {
+			m.Invoke(null, new object[] { root });
 		}
 	}
 

@@ -39,7 +39,7 @@ public class AlbumPrivilegeWinManager : AlbumBaseWindow
 		{
 			string strFileName = TableData.CharaInfoTableDataManager.Instance.GetData(i).strCvCommentFileName;
 			// The table path carries a "voice/" prefix that LoadVoice does not take, so it is cut
-			// off here; PlayVoice later gets the full, uncut path.
+			// off here, as it is for PlayVoice.
 			strFileName = strFileName.Replace("voice/", string.Empty);
 			yield return StartCoroutine(SingletonMonoBehaviour<SoundManager>.Instance.LoadVoice(strFileName));
 		}
@@ -213,8 +213,7 @@ public class AlbumPrivilegeWinManager : AlbumBaseWindow
 
 		//ボイス再生
 		string strFileName = TableData.CharaInfoTableDataManager.Instance.GetData(m_iCharaId).strCvCommentFileName;
-		// PlayVoice gets the unstripped table path, unlike the preload in Start.
-		SingletonMonoBehaviour<SoundManager>.Instance.PlayVoice(strFileName);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlayVoice(strFileName.Replace("voice/", string.Empty));
 	}	
 
 #endregion

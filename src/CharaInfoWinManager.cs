@@ -58,8 +58,7 @@ public class CharaInfoWinManager : MonoBehaviour
 			for(int j = 0; j < m_voiceButton.Length; j ++)
 			{
 				string strFileName = TableData.CharaInfoTableDataManager.Instance.GetData(i).strSampleVoice[j];
-				// Drops the "voice/" folder prefix for loading, but PlayVoice gets the full table
-				// string.
+				// Drops the "voice/" folder prefix for loading; PlayVoice gets the same name.
 				strFileName = strFileName.Replace("voice/", string.Empty);
 				yield return StartCoroutine(SingletonMonoBehaviour<SoundManager>.Instance.LoadVoice(strFileName));
 			}
@@ -173,7 +172,7 @@ public class CharaInfoWinManager : MonoBehaviour
 		SingletonMonoBehaviour<Applications>.Instance.GA_LogEvent(tGA_Category, tGA_Action, tGA_Label);
 
 		TableData.CharaInfoTableData data = TableData.CharaInfoTableDataManager.Instance.GetData(m_iCharaSelectNum);
-		SingletonMonoBehaviour<SoundManager>.Instance.PlayVoice(data.strSampleVoice[iNum]);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlayVoice(data.strSampleVoice[iNum].Replace("voice/", string.Empty));
 		yield return new WaitForSeconds(1f);
 		SingletonMonoBehaviour<Applications>.Instance.ButtonEventChange.SetCameraEventMask (ButtonEventChange.eOnOff.ON);
 	}

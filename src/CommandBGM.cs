@@ -110,9 +110,9 @@ public class CommandBGM : AdvCommand.CommandBase
 				//コマンドに応じた処理を記述
 				SingletonMonoBehaviour<SoundManager>.Instance.LoadBGMAsync(strLoadFileName);
 				ctrl.m_strStrings[0] = strLoadFileName;
-				// Plain play uses a fade time of zero. m_iInts[1] is not set here, so the loop
-				// flag comes from whatever the state already holds.
+				// Plain play uses a fade time of zero.
 				ctrl.m_fFloats[0] = 0;
+				ctrl.m_iInts[1] = bLoop ? 1: 0;
 				ctrl.m_iState = 5;
 			}
 			else if(m_type == eAction.STOP)

@@ -61,8 +61,6 @@ public class CommandChapterStart : AdvCommand.CommandBase
 			}
 			else
 			{
-				// The restore flag is cleared here, so state 6 always takes the capture branch.
-				m_RecoveryFromSaveData = false;
 				ctrl.m_iState = 5;
 			}
 			break;

@@ -126,9 +126,9 @@ public class DataTakeoverCheckWinManager : MenuBaseManager
             m_bReset = true;
         }
 
-        // The callback is started before this window closes, and both run together as separate
-        // coroutines.
-        StartCoroutine(m_Callback(true));
+        // The callback runs to its end before this window closes: closing hides this window, which
+        // would stop the callback's coroutine with it.
+        yield return StartCoroutine(m_Callback(true));
         StartCoroutine(CloseWindow());
     }
 

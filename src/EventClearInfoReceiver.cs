@@ -25,7 +25,7 @@ public class EventClearInfoReceiver : BaseReceiver
 		WWWForm wwwForm = new WWWForm();
 		JSONObject jSONObject = CommunicationJson();
 		jSONObject.AddField("event_id", SingletonMonoBehaviour<Applications>.Instance.AppUserData.iSelectEventId);
-		jSONObject.AddField("char_id", SingletonMonoBehaviour<Applications>.Instance.AppUserData.iCharId);
+		jSONObject.AddField("char_id", SingletonMonoBehaviour<Applications>.Instance.AppUserData.iCharId + StaticDataInfo.CHARA_OFFSET_RECEIVER);
 		wwwForm.AddField("json", jSONObject.ToString());
 		m_wwwGetText = new WWW(m_strUrl, wwwForm);
 		yield return m_wwwGetText;

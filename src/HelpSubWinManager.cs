@@ -340,10 +340,9 @@ public class HelpSubWinManager : MonoBehaviour {
 				GameObject ButtonObj = obj.transform.FindChild("Tween/SpportButton").gameObject;
 
 				ButtonActionColl actColl = obj.transform.FindChild("bgSprite").GetComponent<ButtonActionColl>();
-				// Passes the list index i, which is also this tree's index in m_TreeList, as long
-				// as both lists start empty and only trees are added.
+				// Passes this tree's index in m_TreeList (it is added below).
 				actColl.Set("OnClickTreeButton",  // 呼び出すメソッド名
-				            i,         // 引数
+				            m_TreeList.Count,         // 引数
 				            ButtonActionColl.eArgumentType.INT,  // 引数の型
 				            gameObject,
 				            null	// ボタンのメソッドを使用する場合はボタンを渡す

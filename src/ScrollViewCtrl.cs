@@ -368,7 +368,7 @@ public class ScrollViewCtrl : MonoBehaviour {
         int iSelectId = m_ScrollEventDataList[id].EventID;
 
         //選択したイベントのIDを保存
-        Applications.Instance.AppUserData.iSelectEventId = iSelectId;
+        Applications.Instance.AppUserData.iVoiceStartSelectId = iSelectId;
 
         // シーンのJump先を設定
         SceneID eSceneId = (m_ScrollEventDataList[id].InformationType == TopReceiver.eInformationType.EVENT ? SceneID.VOICE_PART_START_SELECT : SceneID.VOICE_PART_RANKING);

@@ -266,7 +266,8 @@ public class SerialCodeScenarioWinManager : MenuBaseManager
 			SingletonMonoBehaviour<Applications>.Instance.AppUserData.strScenarioEndInfo = Receiver.strInfo;
 		}
 
-		yield return StartCoroutine( m_Callback( SceneID.CHARA_INTRODUCTION) );
+		if( m_Callback != null )
+			yield return StartCoroutine( m_Callback( SceneID.CHARA_INTRODUCTION) );
 		StartCoroutine( CloseWindow() );
 		// The callback runs and finishes first, then the close is started without waiting, and the
 		// scene change is requested by message.
@@ -289,7 +290,8 @@ public class SerialCodeScenarioWinManager : MenuBaseManager
 		}
 		else	//NO閉じる
 		{
-			yield return StartCoroutine( m_Callback( SceneID.CHARA_INTRODUCTION) );
+			if( m_Callback != null )
+				yield return StartCoroutine( m_Callback( SceneID.CHARA_INTRODUCTION) );
 			StartCoroutine( CloseWindow() );
 			SingletonMonoBehaviour<Applications>.Instance.SendMessage("SceneJump",SceneID.ALBUM);
 

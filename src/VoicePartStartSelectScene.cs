@@ -567,7 +567,7 @@ public class VoicePartStartSelectScene : BaseScene
 	{
 		//ボイスサーバー側にメッセージを送り、シナリオを流す送り方を設定する...という命令を行えばOK.
 		//ボイスIDを取得
-		var voiceData = TableData.VoiceStartSelectSerifTableDataManager.Instance.GetData(m_App.AppUserData.iVoiceStartSelectId);
+		var voiceData = TableData.VoiceStartSelectSerifTableDataManager.Instance.GetData(m_iId);
 
 		Debug.Log("LogEvent:ボイスシナリオ チケット使用 " + voiceData.strTitle + " " + 0);
 		string tGA_Category = "チケット";
@@ -577,7 +577,7 @@ public class VoicePartStartSelectScene : BaseScene
 
 		int iNormalNum = TableData.AlbumTitleTableDataManager.Instance.NormalDic.Count;
 		//最後のボイスかどうか確認
-		if (m_Receiver.iVoiceId.Count == iNormalNum)
+		if (m_Receiver != null && m_Receiver.iVoiceId.Count == iNormalNum)
 		{
 			NewIconReceiver NewReceiver =
 				new NewIconReceiver(StaticDataURL.strURL((int)StaticDataURL.eType.SAVE_NEW));

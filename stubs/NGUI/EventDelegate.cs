@@ -14,6 +14,17 @@ public class EventDelegate
 		mCallback = call;
 	}
 
+	// The behaviour and the method the callback calls.
+	public UnityEngine.MonoBehaviour target
+	{
+		get { return mCallback == null ? null : mCallback.Target as UnityEngine.MonoBehaviour; }
+	}
+
+	public string methodName
+	{
+		get { return mCallback == null ? null : mCallback.Method.Name; }
+	}
+
 	// Runs the callback; false when there is none.
 	public bool Execute()
 	{

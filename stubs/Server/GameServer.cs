@@ -1027,8 +1027,7 @@ namespace Server
 			c.Changed = true;
 		}
 
-		// char_id comes without the offset here (EventClearInfoReceiver); char_detail holds one text per
-		// character.
+		// char_detail holds one text per character.
 		static void EventClearInfo(Call c)
 		{
 			JsonNode e = Event(c, Int(c.Req["event_id"]));
@@ -1038,7 +1037,7 @@ namespace Server
 				return;
 			}
 			JsonArray details = Arr(e["char_detail"]);
-			int chara = Int(c.Req["char_id"]);
+			int chara = Int(c.Req["char_id"]) - Offset;
 			c.Reply["event_detail"] = Str(e["clear_detail"]);
 			c.Reply["char_detail"] = chara >= 0 && chara < details.Count ? Str(details[chara]) : "";
 		}

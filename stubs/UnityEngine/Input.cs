@@ -1,6 +1,6 @@
 // Stands in for Unity's Input: no finger is on the screen and no mouse is present; the location
-// service reports the place given by the environment setting UNITY_LOCATION="lat,lon[,alt]" and
-// is disabled by the user when that setting is absent.
+// service reports the place given by the environment setting UNITY_LOCATION="lat,lon[,alt]", is
+// disabled by the user when that setting is absent and fails to start when it names no place.
 using System;
 using System.Globalization;
 
@@ -75,9 +75,14 @@ namespace UnityEngine
 				return;
 			}
 			string[] parts = Setting.Split(',');
-			float latitude = float.Parse(parts[0], CultureInfo.InvariantCulture);
-			float longitude = float.Parse(parts[1], CultureInfo.InvariantCulture);
-			float altitude = parts.Length > 2 ? float.Parse(parts[2], CultureInfo.InvariantCulture) : 0f;
+			float latitude, longitude, altitude = 0f;
+			if (parts.Length < 2 || !float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
+				|| !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)
+				|| (parts.Length > 2 && !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out altitude)))
+			{
+				m_Status = LocationServiceStatus.Failed;
+				return;
+			}
 			m_LastData = new LocationInfo(latitude, longitude, altitude, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
 			m_Status = LocationServiceStatus.Running;
 		}
