@@ -6,11 +6,12 @@ public partial class GameHost
 {
 	// The ADV scene. The managers the controller, the menu and the UI share are one object each (the
 	// menu's windows, deeper than placeholders go, get their content); the two background slots; the
-	// screen taps reach the controller (ScreenClick); the typewriters sit on their labels; the name,
-	// text and ruby labels are in the text box and the name label in its name box (so they show and
-	// hide with them), the title labels in the title view; the settings send ChangeSpeed to the text;
-	// the menu's capture is the save window's; the voice marks (one per chara_info icon), the end
-	// popup's balloon labels and its album button sprites per character.
+	// screen taps reach the controller (ScreenClick); the typewriters sit on their labels (normal
+	// speed 40 characters a second); the name, text and ruby labels are in the text box and the name
+	// label in its name box (so they show and hide with them), the title labels in the title view;
+	// the settings send ChangeSpeed to the text; the menu's capture is the save window's; the voice
+	// marks (one per chara_info icon), the end popup's balloon labels and its album button sprites
+	// per character.
 	static void WireGameToADV(GameObject root)
 	{
 		GameToADVScene scene = root.GetComponent<GameToADVScene>();
@@ -27,7 +28,9 @@ public partial class GameHost
 		foreach (string[] pair in new[] { new[] { "m_TextLabal", "m_textEff" }, new[] { "m_TextRubyLabal", "m_textRubyEff" } }) {
 			UILabel label = Get<UILabel>(text, pair[0]);
 			label.transform.parent = box;
-			Link(text, pair[1], label.gameObject.AddComponent<TypewriterEffect>());
+			TypewriterEffect typewriter = label.gameObject.AddComponent<TypewriterEffect>();
+			typewriter.charsPerSecond = 40;
+			Link(text, pair[1], typewriter);
 		}
 
 		AdvTitleStartManager title = Get<AdvTitleStartManager>(ctrl, "m_TitleStartManager");

@@ -34,12 +34,19 @@ public class SaveTests
 		return node.AsArray().Select(n => (int)n).ToArray();
 	}
 
-	// A new player who entered the names: the prologue's first line on screen.
-	static GameHost Player(string device)
+	// A new game at home.
+	static GameHost Home(string device = null)
 	{
 		GameHost host = Play.Boot("Title", device);
 		Play.Do(host, "tap TitleScene.OnClickNewGame");
 		Play.To(host, "TopToHome");
+		return host;
+	}
+
+	// A new player who entered the names: the prologue's first line on screen.
+	static GameHost Player(string device)
+	{
+		GameHost host = Home(device);
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		Play.Do(host, "type m_uiInputSurName Mori");
@@ -113,7 +120,9 @@ public class SaveTests
 		Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickSaveButton", "tap AdvSaveWinManager.OnClickSaveButton 0");
 		Assert.DoesNotContain("m_uiLabelTitleInfo: Saved.", host.Show());
 		Assert.Contains("m_uiLabelTitle: 1  \nThe bell", host.Show());
-		Run(host, "tap AdvSaveCheckWinManager.OnClickYesButton");
+		Run(host, "tap AdvSaveCheckWinManager.OnClickNoButton");
+		Assert.Equal(Line(1, 1, "I am #<firstname> #<lastname>. Friends call me #<nickname>."), (int)Account()["SaveState"][0][3]);
+		Run(host, "tap AdvSaveWinManager.OnClickSaveButton 0", "tap AdvSaveCheckWinManager.OnClickYesButton");
 		Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
 		Assert.Equal(new[] { 1, 1, 1, Line(1, 1, "The three of us ran to school that day."), -1, 0, 1 }, Ints(Account()["SaveState"][0]));
 		Assert.All(User.StillDict, stills => Assert.Empty(stills));
@@ -210,7 +219,9 @@ public class SaveTests
 		host = Relaunch(host, device);
 		ToStartSelect(host);
 
-		Run(host, "tap SelectStartScene.OnClickSpButton");
+		Play.Do(host, "tap SelectStartScene.OnClickSpButton");
+		HaremWinManager harem = (HaremWinManager)GameHost.ActiveComponent("HaremWinManager");
+		Assert.True(host.RunUntil(() => harem.bEnd));
 		Assert.Contains("HaremTitleLabelOn: Mio and Rin", host.Show());
 		Run(host, "tap SelectStartScene.OnClickHaremTutorialButton");
 		Assert.Contains("Label: Clear the special ending of two characters to open their duo story.", host.Show());
@@ -223,27 +234,43 @@ public class SaveTests
 		host.Shutdown();
 	}
 
-	// A15: in an event the menu's save goes to event/set_save/ (a continued event asks before it
-	// overwrites); the event continues from it, and its end asks for the chosen heroine's clear text.
+	// The event (made to start at the second scene) from home, up to Rin's first line on her way home.
+	static void EventWithRin(GameHost host)
+	{
+		Play.Do(host, "tap FooterButtons.OnClickEvent");
+		Play.To(host, "Event");
+		Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");
+		Play.To(host, "GameToADV");
+		ReadTo(host, "The sun is setting. Who will you walk home with?");
+		Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
+		Play.To(host, "CharaSelect");
+		Run(host, "tap CharaSelectScene.OnClickRightButton");
+		Play.Do(host, "tap CharaSelectScene.OnClickDecisionButtn");
+		Play.To(host, "GameToADV");
+		ReadTo(host, "This road is quiet. I like it.");
+	}
+
+	static void WithEventAtSecondScene(Action<string> test)
+	{
+		string data = Play.DataWith(c => c.Replace("\"first_scene_id\": 1,", "\"first_scene_id\": 2,"));
+		Environment.SetEnvironmentVariable("GAME_DATA", data);
+		try {
+			test(Path.Combine(data, "server", "content.json"));
+		}
+		finally {
+			Environment.SetEnvironmentVariable("GAME_DATA", null);
+		}
+	}
+
+	// A15 (and A10's server auto-save): in an event the menu's save goes to event/set_save/ (a
+	// continued event asks before it overwrites); the event continues from it; the ending's clear is
+	// sent with save/set_auto/, and the event's end asks for the chosen heroine's clear text.
 	[Fact]
 	public void AnEventSavesContinuesAndEndsWithTheHeroinesClearText()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA", Play.DataWith(c => c.Replace("\"first_scene_id\": 1,", "\"first_scene_id\": 2,")));
-		try {
-			GameHost host = Play.Boot("Title");
-			Play.Do(host, "tap TitleScene.OnClickNewGame");
-			Play.To(host, "TopToHome");
-			Play.Do(host, "tap FooterButtons.OnClickEvent");
-			Play.To(host, "Event");
-			Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");
-			Play.To(host, "GameToADV");
-			ReadTo(host, "The sun is setting. Who will you walk home with?");
-			Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
-			Play.To(host, "CharaSelect");
-			Run(host, "tap CharaSelectScene.OnClickRightButton");
-			Play.Do(host, "tap CharaSelectScene.OnClickDecisionButtn");
-			Play.To(host, "GameToADV");
-			ReadTo(host, "This road is quiet. I like it.");
+		WithEventAtSecondScene(content => {
+			GameHost host = Home();
+			EventWithRin(host);
 			Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickSaveButton");
 			Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
 			Assert.Equal(new[] { 2, 1, 3, Line(1, 3, "This road is quiet. I like it."), 0 }, Ints(Account()["EventSaves"]["1"]));
@@ -262,11 +289,54 @@ public class SaveTests
 			ReadTo(host, "Maybe we can walk here again.");
 			Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
 			Play.To(host, "TopToHome");
+			Assert.Equal(new[] { 2, 1, 3 }, Ints(Account()["AutoSave"]).Take(3));
+			Assert.Equal(1, (int)Account()["AlbumState"][1]["m_Clear"]["1"]);
 			Assert.Equal("[000000]That was fun.", User.strScenarioEndSerif);
 			host.Shutdown();
+		});
+	}
+
+	// The event's end when the server no longer knows the event: the error asks to try again (and
+	// asks again while it fails); No goes home.
+	[Fact]
+	public void AnEventTheServerNoLongerKnowsEndsWithARetryDialog()
+	{
+		WithEventAtSecondScene(content => {
+			GameHost host = Home();
+			EventWithRin(host);
+			File.WriteAllText(content, File.ReadAllText(content).Replace("\"event_id\": 1,", "\"event_id\": 9,"));
+			ReadTo(host, "Maybe we can walk here again.");
+			Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
+			Assert.True(host.RunUntil(() => host.Show().Contains("The story could not be loaded. Try again?")));
+			Run(host, "tap YesNoDialogSetWindow.OnClickYes");
+			Assert.Contains("The story could not be loaded. Try again?", host.Show());
+			Play.Do(host, "tap YesNoDialogSetWindow.OnClickNo");
+			Play.To(host, "TopToHome");
+			host.Shutdown();
+		});
+	}
+
+	// The chapter start auto-saves (with its picture) in the story, not in an event.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheChapterStartAutoSavesOnlyOutsideAnEvent(bool inEvent)
+	{
+		string device = Play.NewDevice();
+		GameHost host;
+		if (inEvent) {
+			host = Home(device);
+			Play.Do(host, "tap FooterButtons.OnClickEvent");
+			Play.To(host, "Event");
+			Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");
+			Play.To(host, "GameToADV");
+			ReadTo(host, "I am Ken Sato.");
 		}
-		finally {
-			Environment.SetEnvironmentVariable("GAME_DATA", null);
+		else {
+			host = Player(device);
 		}
+		Assert.Equal(inEvent ? -1 : Line(1, 1, "章開始"), PlayerPrefs.GetInt("ico", -1));
+		Assert.Equal(!inEvent, File.Exists(Path.Combine(device, "SaveId_Auto.png")));
+		host.Shutdown();
 	}
 }
