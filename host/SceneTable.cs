@@ -90,6 +90,18 @@ public partial class GameHost
 		FieldOf(target, field).SetValue(target, value);
 	}
 
+	// Points a reference field at an object of the scene; the placeholder made for it goes.
+	static void Link(Component owner, string field, object target)
+	{
+		object old = FieldOf(owner, field).GetValue(owner);
+		GameObject made = old is Component ? ((Component)old).gameObject : old as GameObject;
+		if (made != null && made.transform.parent == owner.transform && !ReferenceEquals(old, target)) {
+			made.SetActive(false);
+			UnityEngine.Object.Destroy(made);
+		}
+		Set(owner, field, target);
+	}
+
 	static System.Reflection.FieldInfo FieldOf(object target, string field)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType) {

@@ -57,16 +57,4 @@ public partial class GameHost
 		Sized(Get<CharaFooterButtonWinManager>(scene, "m_CharaButtonWinManager"), "m_ButtonAction", Characters);
 		Sized(Get<CharaInfoWinManager>(scene, "m_InfoWinManager"), "m_voiceButton", 3);
 	}
-
-	// Points a reference field at an object of the scene; the placeholder made for it goes.
-	static void Link(Component owner, string field, object target)
-	{
-		object old = FieldOf(owner, field).GetValue(owner);
-		GameObject made = old is Component ? ((Component)old).gameObject : old as GameObject;
-		if (made != null && made.transform.parent == owner.transform && !ReferenceEquals(old, target)) {
-			made.SetActive(false);
-			Object.Destroy(made);
-		}
-		Set(owner, field, target);
-	}
 }

@@ -492,7 +492,7 @@ public class TicketBuyScene : BaseScene
 
 			//汎用ダイアログ表示
 			SingletonMonoBehaviour<Applications>.Instance.ResidentDialogWindow.SetMsgAndSend("[000000]チケット購入に失敗しました\n電波環境の良いところで\n再度お試しください\nCode(" + SingletonMonoBehaviour<Applications>.Instance.buyResponseCode + ")", OnClickPurchaseError);
-			StartCoroutine(SingletonMonoBehaviour<Applications>.Instance.ResidentDialogWindow.FadeStart(BaseDialogWindow.FadeInOut.IN, 0.2f));
+			SingletonMonoBehaviour<Applications>.Instance.ResidentDialogWindow.FadeStart(BaseDialogWindow.FadeInOut.IN, 0.2f);
 			// Waits for OnClickPurchaseError so camera events come back only after the dialog is
 			// dismissed.
 			while( m_ErrorDialog )

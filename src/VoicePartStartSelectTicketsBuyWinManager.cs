@@ -280,7 +280,7 @@ public class VoicePartStartSelectTicketsBuyWinManager : MonoBehaviour
 		if( tAfter && m_App.iBuyState == 3 ){// エラー時のダイアログウィンドウ表示
 			m_ErrorDialog = true;
 			Applications.Instance.ResidentDialogWindow.SetMsgAndSend("[000000]チケット購入に失敗しました\n電波環境の良いところで\n再度お試しください\nCode("+Applications.Instance.buyResponseCode+")", OnClickPurchaseError);
-			StartCoroutine( Applications.Instance.ResidentDialogWindow.FadeStart( BaseDialogWindow.FadeInOut.IN, 0.2f ) );
+			Applications.Instance.ResidentDialogWindow.FadeStart( BaseDialogWindow.FadeInOut.IN, 0.2f );
 
 			while( m_ErrorDialog ){
 				yield return null;

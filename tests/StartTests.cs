@@ -52,6 +52,9 @@ public class StartTests
 			host.Boot(Play.NewDevice());
 			host.Wait(20f);
 			Assert.Contains("The server is under maintenance.", host.Show());
+			Play.Do(host, "tap ResidentDialogWindow.OnClickOk");
+			host.Wait(5f);
+			Assert.Contains("The server is under maintenance.", host.Show());
 			Assert.Equal(new[] { "InitializationLogo" }, GameHost.Visited);
 			host.Shutdown();
 		}
