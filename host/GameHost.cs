@@ -194,7 +194,7 @@ public partial class GameHost
 		StringBuilder sb = new StringBuilder("[" + SceneName + "]");
 		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy)) {
 			foreach (UILabel label in Engine.ComponentsOf(go).OfType<UILabel>()) {
-				if (label.enabled && !string.IsNullOrEmpty(label.text)) {
+				if (label.enabled && !string.IsNullOrWhiteSpace(label.text)) {
 					sb.Append('\n').Append(go.name).Append(": ").Append(label.text);
 				}
 			}
