@@ -12,18 +12,10 @@ public class AdvTests
 {
 	const string Tap = "tap AdvUiManager.OnClickScreenButton";
 
-	static GameHost Home()
-	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
 	// A new game as the start select screen starts one: the first scenario from its first command.
 	static GameHost NewGame()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Applications.Instance.ADVStartInit();
 		Applications.Instance.AppUserData.bPrologueFlag = true;
 		Applications.Instance.SendMessage("SceneJump", SceneID.GAME_TO_ADV);
@@ -35,7 +27,7 @@ public class AdvTests
 	// and closeness).
 	static GameHost At(int scene, string label, int chara = -1, int closeness = 0, SceneID from = SceneID.NONE)
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Applications.Instance.ADVStartInit();
 		Applications.Instance.NextSceneId = from;
 		AppUserData user = Applications.Instance.AppUserData;
@@ -81,20 +73,13 @@ public class AdvTests
 		return line == null ? null : line.Substring(name.Length + 2);
 	}
 
-	// The player's account as the server stand-in keeps it.
-	static JsonNode Account()
-	{
-		string file = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
-		return JsonNode.Parse(File.ReadAllText(file))["Accounts"].AsObject().Single().Value;
-	}
-
 	// A1: the prologue from the title card: name tags, name box, ruby, characters, voice, SE, effects,
 	// a still and a movie recorded on the server, a looping BGM, a jump over a line, a choice, a voice
 	// drama and back, the jump to the next scene and its character select.
 	[Fact]
 	public void NewGamePlaysThePrologueThroughEveryKindOfCommand()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Applications.Instance.ADVStartInit();
 		Applications.Instance.AppUserData.bPrologueFlag = true;
 		Applications.Instance.SendMessage("SceneJump", SceneID.GAME_TO_ADV);
@@ -114,9 +99,9 @@ public class AdvTests
 		Assert.Contains("m_NameLabel: Kudo Rin", host.Show());
 		until("m_TextLabal: The three of us ran to school that day.");
 		Assert.DoesNotContain("m_NameLabel", host.Show());
-		Assert.Equal(1, (int)Account()["AlbumState"][0]["m_StillDict"]["1"]);
+		Assert.Equal(1, (int)Play.Account()["AlbumState"][0]["m_StillDict"]["1"]);
 		until("m_TextLabal: After school, where shall we go?");
-		Assert.Contains(1, Account()["Movies"].AsArray().Select(m => (int)m));
+		Assert.Contains(1, Play.Account()["Movies"].AsArray().Select(m => (int)m));
 		until("Label: To the park");
 		Play.Do(host, "tap AdvBranchManager.OnClickBranchButton 0");
 		host.Wait(1f);
@@ -154,7 +139,7 @@ public class AdvTests
 		WWW.Proxy = server;
 		Play.Do(host, retry ? "tap YesNoDialogSetWindow.OnClickYes" : "tap YesNoDialogSetWindow.OnClickNo");
 		TapUntil(host, "m_TextLabal: After school, where shall we go?");
-		JsonNode account = Account();
+		JsonNode account = Play.Account();
 		Assert.Equal(retry, path.Contains("still") ? account["AlbumState"][0]["m_StillDict"]["1"] != null : account["Movies"].AsArray().Count == 1);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
@@ -232,7 +217,7 @@ public class AdvTests
 		Assert.Equal((1, 1, 3, false, 10), (user.iCharId, user.iChapterId, user.iSceneId, user.bPrologueFlag, user.iIntimacyAll));
 		TapUntil(host, "m_uiLabelInfo: Rin's story is over. Her voice part is next.");
 		Assert.Contains("m_uiLabelSerif0: See you again. (Rin)", host.Show());
-		Assert.Equal(1, (int)Account()["AlbumState"][1]["m_Clear"]["1"]);
+		Assert.Equal(1, (int)Play.Account()["AlbumState"][1]["m_Clear"]["1"]);
 		Play.Do(host, "tap AdvScenarioEndWinManager.OnClickTopButton");
 		Play.To(host, "TopToHome");
 		host.Shutdown();

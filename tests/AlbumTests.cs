@@ -4,15 +4,6 @@ using Xunit;
 
 public class AlbumTests
 {
-	// A new game at home.
-	static GameHost Home()
-	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
 	static void Jump(GameHost host, string scene)
 	{
 		Play.Do(host, "tap FooterButtons." + (scene == "Album" ? "OnClickAlbum" : "OnClickChara"));
@@ -55,7 +46,7 @@ public class AlbumTests
 	[Fact]
 	public void ProfilesShowACharacterAndPlayHerSampleVoices()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		string[] voices = TableData.CharaInfoTableDataManager.Instance.GetData(1).strSampleVoice;
 		for (int i = 0; i < voices.Length; i++) {
 			voices[i] = "voice/" + voices[i];
@@ -80,7 +71,7 @@ public class AlbumTests
 	[Fact]
 	public void AnUnlockedStillOpensFullScreenAndATapClosesIt()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Applications.Instance.StillCommand(0, 1);
 		Assert.True(host.RunUntil(() => Applications.Instance.bIsEndStillReceiver));
 		Jump(host, "Album");
@@ -111,7 +102,7 @@ public class AlbumTests
 	[InlineData(2, "Album")]
 	public void ABoughtDramaReplaysAndAnUnboughtOneLeadsToTheVoicePart(int row, string scene)
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Send(host, new AdvVoiceTicketCheckReceiver(0, 0, 1));
 		Send(host, new AdvVoiceTicketCheckReceiver(0, 1, 0));
 		Tab(host, 1);
@@ -135,7 +126,7 @@ public class AlbumTests
 	[Fact]
 	public void TheTicketShopFromTheDramaTabComesBackToIt()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Tab(host, 1);
 		Play.Do(host, "tap AlbumDramaWinManager.OnClickTicketsButton");
 		Play.To(host, "TicketsBuy");
@@ -153,7 +144,7 @@ public class AlbumTests
 	[InlineData(false)]
 	public void TheCastCommentPlaysOnceEveryDramaIsBought(bool allBought)
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Send(host, new AdvVoiceTicketCheckReceiver(new[] { 0, 0 }, new[] { 0, allBought ? 1 : 0 }, 1));
 		Tab(host, 2);
 		Assert.Contains("m_uiLabelInfo: Thank you for listening to Mio.", host.Show());
@@ -174,7 +165,7 @@ public class AlbumTests
 	[InlineData(false)]
 	public void TheSpecialPagePlaysAReportedMovie(bool reported)
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		if (reported) {
 			Applications.Instance.MovieCommand(1);
 			Assert.True(host.RunUntil(() => Applications.Instance.bIsEndMovieReceiver));
@@ -208,7 +199,7 @@ public class AlbumTests
 	[Fact]
 	public void TheSpecialPageStartsAClaimedBonusScenario()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Send(host, new SerialCodeSendingReceiver("STORY-2024", 2));
 		Jump(host, "Album");
 		Play.Do(host, "tap AlbumTopWinManager.OnClickSpButton");
@@ -227,7 +218,7 @@ public class AlbumTests
 	[Fact]
 	public void TheClearStatusShowsTheReportedEnding()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Applications.Instance.AppUserData.iCharId = 1;
 		Applications.Instance.AppUserData.iClearFlag = (int)CHAR_CLEAR_TYPE.TRUE;
 		Applications.Instance.AutoSaveCommand();

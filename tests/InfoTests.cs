@@ -8,20 +8,6 @@ using Xunit;
 
 public class InfoTests
 {
-	static GameHost Home()
-	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
-	static JsonNode Account()
-	{
-		string file = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
-		return JsonNode.Parse(File.ReadAllText(file))["Accounts"]["1"];
-	}
-
 	static GameObject Active(string name)
 	{
 		return Engine.Objects.LastOrDefault(o => o.activeInHierarchy && o.name == name);
@@ -42,14 +28,14 @@ public class InfoTests
 	[Fact]
 	public void NoticesFromTheMenuClearTheBadgeAndOpenTheirEvent()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap FooterButtons.OnClickMenu");
 		host.Wait(2f);
 		Play.Do(host, "tap MenuWinManager.OnClickNoticeButton");
 		Play.To(host, "Notice");
 		Assert.Contains("InfoLabel: [000000]Thank you for playing.\nYour user ID: 1", host.Show());
 		Assert.Contains("URLLabel: [url=https://www.example/][u]Official site[/u][/url].", host.Show());
-		Assert.Equal(new[] { 1, 2 }, Account()["SeenNotices"].AsArray().Select(n => (int)n));
+		Assert.Equal(new[] { 1, 2 }, Play.Account()["SeenNotices"].AsArray().Select(n => (int)n));
 		Play.Do(host, "tap NoticeScene.OnClickEventButton 1");
 		Play.To(host, "Event");
 		Assert.Equal(1, Applications.Instance.AppUserData.iSelectEventId);
@@ -66,7 +52,7 @@ public class InfoTests
 	{
 		WithData(c => c.Replace("\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"2020-01-01 00:00:00\"",
 			"\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"" + openDate + "\""), () => {
-			GameHost host = Home();
+			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump NOTICE");
 			Play.To(host, "Notice");
 			Assert.False(Active("NoticeObj0").transform.FindChild("EventButton").gameObject.activeSelf);
@@ -79,7 +65,7 @@ public class InfoTests
 	[Fact]
 	public void AnEventStartsAtItsFirstChapterAndScene()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap FooterButtons.OnClickEvent");
 		Play.To(host, "Event");
 		Assert.Contains("InfoLabel: [000000]A special day with everyone.", host.Show());
@@ -96,7 +82,7 @@ public class InfoTests
 	[Fact]
 	public void AnEventContinuesFromItsSaveAfterTheDialog()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		AppUserData user = Applications.Instance.AppUserData;
 		(user.iSelectEventId, user.iCharId, user.iChapterId, user.iSceneId, user.iCommandId, user.bVoiceScenarioFlag) = (1, 2, 1, 1, 7, true);
 		EventSaveReceiver save = new EventSaveReceiver();
@@ -123,7 +109,7 @@ public class InfoTests
 	[Fact]
 	public void HelpTopicsTreesAndSupportMail()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap FooterButtons.OnClickMenu");
 		host.Wait(2f);
 		Play.Do(host, "tap MenuWinManager.OnClickHelpButton");
@@ -154,7 +140,7 @@ public class InfoTests
 	[Fact]
 	public void HelpFixedPagesOpenAndClose()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap Applications.SceneJump HELP");
 		Play.To(host, "Help");
 		foreach (string page in new[] { "HelpTermsManager", "HelpLawManager", "HelpLicenseManager", "HelpSpportManaer",
@@ -183,7 +169,7 @@ public class InfoTests
 		WithData(c => c.Replace("\"title\": \"Tickets\",\n      \"sub_title\": \"\"", "\"title\": \"Tickets\",\n      \"sub_title\": \"\""
 			+ ", \"text\": \"[000000]Tickets open voice parts.\", \"banner_file_name\": \"\", \"link_title\": \"\", \"link_url\": \"\", \"button_flg\": 0 },\n"
 			+ "    { \"title\": \"Tickets\", \"sub_title\": \"Free tickets\""), () => {
-			GameHost host = Home();
+			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump HELP");
 			Play.To(host, "Help");
 			Play.Do(host, "tap HelpScene.OnClickItemButton Tickets");

@@ -8,26 +8,12 @@ using Xunit;
 
 public class MenuTests
 {
-	static GameHost Home(string device = null)
-	{
-		GameHost host = Play.Boot("Title", device);
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
 	static void Run(GameHost host, params string[] commands)
 	{
 		foreach (string command in commands) {
 			Play.Do(host, command);
 			host.Wait(2f);
 		}
-	}
-
-	// The server's account of this device (the first of its state file).
-	static JsonNode Account()
-	{
-		return JsonNode.Parse(File.ReadAllText(Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json"))["Accounts"]["1"];
 	}
 
 	static AppUserData User
@@ -38,7 +24,7 @@ public class MenuTests
 	[Fact]
 	public void NameEntrySendsTheNamesAndStartsThePrologue()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		Run(host, "type m_uiInputSurName Kato", "type m_uiInputName Ken", "type m_uiInputPetName Kenny",
@@ -47,7 +33,7 @@ public class MenuTests
 		Play.Do(host, "tap EntryNameScene.OnClickYesButton");
 		Play.To(host, "GameToADV");
 		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: ")));
-		Assert.Equal(new[] { "Kato", "Ken", "Kenny" }, new[] { "SurName", "FirstName", "PetName" }.Select(k => (string)Account()[k]));
+		Assert.Equal(new[] { "Kato", "Ken", "Kenny" }, new[] { "SurName", "FirstName", "PetName" }.Select(k => (string)Play.Account()[k]));
 		Assert.True(User.bPrologueFlag && User.bNameFlag);
 		host.Shutdown();
 	}
@@ -56,7 +42,7 @@ public class MenuTests
 	[Fact]
 	public void NameEntryRefusesAnEmptyFieldAndNoSendsNothing()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		Run(host, "type m_uiInputSurName Kato", "type m_uiInputPetName", "tap EntryNameScene.OnClickDecisionButton");
@@ -64,7 +50,7 @@ public class MenuTests
 		Run(host, "type m_uiInputPetName Kenny", "tap EntryNameScene.OnClickDecisionButton", "tap EntryNameScene.OnClickNoButton");
 		Assert.Contains("m_uiLabelSurName: Kato", host.Show());
 		Assert.Equal("EntryName", host.SceneName);
-		Assert.Equal("", (string)Account()["SurName"]);
+		Assert.Equal("", (string)Play.Account()["SurName"]);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
 	}
@@ -72,13 +58,13 @@ public class MenuTests
 	[Fact]
 	public void FooterButtonsChangeScenesAndClearTheTicketBadge()
 	{
-		GameHost host = Home();
-		Assert.True((bool)Account()["PresentNew"]);
+		GameHost host = Play.Home();
+		Assert.True((bool)Play.Account()["PresentNew"]);
 		Run(host, "tap FooterButtons.OnClickTop");
 		Assert.Equal(1, GameHost.Visited.Count(s => s == "TopToHome"));
 		Play.Do(host, "tap FooterButtons.OnClickTickets");
 		Play.To(host, "TicketsBuy");
-		Assert.False((bool)Account()["PresentNew"]);
+		Assert.False((bool)Play.Account()["PresentNew"]);
 		Play.Do(host, "tap FooterButtons.OnClickAlbum");
 		Play.To(host, "Album");
 		Play.Do(host, "tap FooterButtons.OnClickTop");
@@ -87,7 +73,7 @@ public class MenuTests
 		Play.To(host, "Event");
 		host.Shutdown();
 
-		host = Home();
+		host = Play.Home();
 		Play.Do(host, "tap FooterButtons.OnClickChara");
 		Play.To(host, "CharaIntroduction");
 		host.Shutdown();
@@ -97,7 +83,7 @@ public class MenuTests
 	public void MenuClosesOpensItsLinkAndGoesToHelp()
 	{
 		Application.lastOpenedURL = null;
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Run(host, "tap FooterButtons.OnClickMenu");
 		MenuWinManager menu = (MenuWinManager)GameHost.ActiveComponent("MenuWinManager");
 		Assert.True(menu.bOpen);
@@ -114,7 +100,7 @@ public class MenuTests
 	[Fact]
 	public void SettingsAreAppliedAndSavedAndCloseRestoresThem()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Run(host, "tap FooterButtons.OnClickMenu", "tap MenuWinManager.OnClickSettingButton", "type m_BgmSeSlider 0.2");
 		Assert.Equal(0.2f, BgmVolume());
 		Run(host, "tap SettingWinManager.OnClickCloseButton");
@@ -145,12 +131,12 @@ public class MenuTests
 	public void RenameIsSavedSentAndKeptAfterARestart()
 	{
 		string device = Play.NewDevice();
-		GameHost host = Home(device);
+		GameHost host = Play.Home(device);
 		Run(host, Rename);
 		Run(host, "type m_uiInputPetName", "tap EntryNameWinManager.OnClickDecisionButton");
-		Assert.Equal("", (string)Account()["SurName"]);
+		Assert.Equal("", (string)Play.Account()["SurName"]);
 		Run(host, "type m_uiInputPetName Kenny", "tap EntryNameWinManager.OnClickDecisionButton");
-		Assert.Equal(new[] { "Kato", "Ken", "Kenny" }, new[] { "SurName", "FirstName", "PetName" }.Select(k => (string)Account()[k]));
+		Assert.Equal(new[] { "Kato", "Ken", "Kenny" }, new[] { "SurName", "FirstName", "PetName" }.Select(k => (string)Play.Account()[k]));
 		Assert.Null(GameHost.ActiveComponent("EntryNameWinManager"));
 		host.Shutdown();
 
@@ -162,7 +148,7 @@ public class MenuTests
 	[Fact]
 	public void UserInfoShowsTheUserIdAndVersion()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Run(host, "tap FooterButtons.OnClickMenu", "tap MenuWinManager.OnClickUserInfoButton");
 		Assert.Contains("m_uiLabelUserId: 1", host.Show());
 		Assert.Contains("m_VersionText: [000000]Ver 1.0.0", host.Show());
@@ -187,13 +173,13 @@ public class MenuTests
 	[Fact]
 	public void TakeoverIssuesACodeAndRefusesAShortPassword()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Run(host, "tap FooterButtons.OnClickMenu", "tap MenuWinManager.OnClickTakeoverButton", "tap DataTakeoverWinManager.OnClickIssuanceButton",
 			"type m_PasswordInput abc", "tap DataTakeoverPasswordWinManager.OnClickDecisionButton");
 		Assert.Contains("The password needs at least 4 characters.", host.Show());
 		Run(host, "tap OkDialogSetWindow.OnClickOk", "type m_PasswordInput abcd", "tap DataTakeoverPasswordWinManager.OnClickDecisionButton",
 			"tap YesNoDialogSetWindow.OnClickYes");
-		Assert.Equal((string)Account()["TransferCode"], Shown(host, "m_uiLabelCode"));
+		Assert.Equal((string)Play.Account()["TransferCode"], Shown(host, "m_uiLabelCode"));
 		Assert.Equal("abcd", Shown(host, "m_uiLabelPass"));
 		Assert.Matches("^20[0-9-]{8} ", Shown(host, "m_uiLabelDate"));
 		Assert.Empty(Engine.Errors);
@@ -211,7 +197,7 @@ public class MenuTests
 	public void TakeoverRestoresTheAccountOnAnotherDevice()
 	{
 		string old = Play.NewDevice();
-		GameHost host = Home(old);
+		GameHost host = Play.Home(old);
 		Run(host, "tap FooterButtons.OnClickMenu", "tap MenuWinManager.OnClickSettingButton", "tap SettingWinManager.OnClickSpeedButton 3",
 			"tap SettingWinManager.OnClickOkButton");
 		string code = IssueCode(host, "pass1");
@@ -221,7 +207,7 @@ public class MenuTests
 		string device = Play.NewDevice();
 		Directory.CreateDirectory(Path.GetDirectoryName(device));
 		File.Copy(old + ".server.json", device + ".server.json");
-		host = Home(device);
+		host = Play.Home(device);
 		Assert.Equal(1, User.iTextSpeed);
 		Restore(host, code, "pass1");
 		Play.To(host, "DataTakeOver");
@@ -236,7 +222,7 @@ public class MenuTests
 	[Fact]
 	public void TakeoverRestoreErrorsShowTheirCode()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		string code = IssueCode(host, "pass1");
 		Run(host, "tap DataTakeoverPasswordCheckWinManager.OnClickCloseButton");
 		Restore(host, "WRONG", "pass1");
@@ -259,11 +245,11 @@ public class MenuTests
 	[Fact]
 	public void SerialCodeRewardGoesToThePresentBox()
 	{
-		GameHost host = Home();
-		int presents = Account()["PresentState"].AsArray().Count;
+		GameHost host = Play.Home();
+		int presents = Play.Account()["PresentState"].AsArray().Count;
 		EnterSerial(host, 0, "GIFT-0001");
 		Assert.Contains("m_uiLabelTitleInfo: [000000]3 free tickets were sent to your present box.", host.Show());
-		Assert.Equal(presents + 1, Account()["PresentState"].AsArray().Count);
+		Assert.Equal(presents + 1, Play.Account()["PresentState"].AsArray().Count);
 		Run(host, "tap OkDialogSetWindow.OnClickOk");
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
@@ -273,7 +259,7 @@ public class MenuTests
 	[Fact]
 	public void SerialCodeErrorsShowTheirDialogs()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		foreach (string[] entry in new[] {
 			new[] { "", "This serial code is not valid." },
 			new[] { "NOPE", "This serial code is not valid." },
@@ -292,7 +278,7 @@ public class MenuTests
 	[Fact]
 	public void SerialScenarioCodeStartsTheBonusScenario()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		EnterSerial(host, 1, "STORY-2024");
 		Assert.Contains("[000000]Enter a code to open a special story.", host.Show());
 		Play.Do(host, "tap SerialCodeScenarioWinManager.OnClickDecisionButton");
@@ -308,7 +294,7 @@ public class MenuTests
 	[Fact]
 	public void GpsReadsTheDeviceLocation()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		try {
 			Environment.SetEnvironmentVariable("UNITY_LOCATION", "35.5,139.25");
 			Run(host, "tap GpsManager.GetGpsInfo");

@@ -1,6 +1,7 @@
 // Test helpers: boot the game from scene 0 through the host, in-process, on a device folder of its own.
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,21 @@ public static class Play
 		host.Boot(device ?? NewDevice());
 		To(host, scene);
 		return host;
+	}
+
+	// A first launch taken through the title to the home screen.
+	public static GameHost Home(string device = null)
+	{
+		GameHost host = Boot("Title", device);
+		Do(host, "tap TitleScene.OnClickNewGame");
+		To(host, "TopToHome");
+		return host;
+	}
+
+	// The player's account as the server stand-in keeps it (in a file beside the device folder).
+	public static JsonNode Account()
+	{
+		return JsonNode.Parse(File.ReadAllText(Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json"))["Accounts"]["1"];
 	}
 
 	public static void To(GameHost host, string scene)

@@ -13,12 +13,6 @@ public class SaveTests
 		get { return Applications.Instance.AppUserData; }
 	}
 
-	// The server's account of this device.
-	static JsonNode Account()
-	{
-		return JsonNode.Parse(File.ReadAllText(Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json"))["Accounts"]["1"];
-	}
-
 	// The index of the scenario's first command of that type, or of its message with that text.
 	static int Line(int chapter, int scene, string text)
 	{
@@ -34,19 +28,10 @@ public class SaveTests
 		return node.AsArray().Select(n => (int)n).ToArray();
 	}
 
-	// A new game at home.
-	static GameHost Home(string device = null)
-	{
-		GameHost host = Play.Boot("Title", device);
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
 	// A new player who entered the names: the prologue's first line on screen.
 	static GameHost Player(string device)
 	{
-		GameHost host = Home(device);
+		GameHost host = Play.Home(device);
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		Play.Do(host, "type m_uiInputSurName Mori");
@@ -113,7 +98,7 @@ public class SaveTests
 		Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
 		Run(host, "tap OkDialogSetWindow.OnClickOk", "tap AdvMenuWinManager.OnClickCloseButton");
 		Assert.True(File.Exists(Path.Combine(device, "SaveId01.png")));
-		Assert.Equal(new[] { 1, 1, 1, Line(1, 1, "I am #<firstname> #<lastname>. Friends call me #<nickname>."), -1, 0, 1 }, Ints(Account()["SaveState"][0]));
+		Assert.Equal(new[] { 1, 1, 1, Line(1, 1, "I am #<firstname> #<lastname>. Friends call me #<nickname>."), -1, 0, 1 }, Ints(Play.Account()["SaveState"][0]));
 
 		ReadTo(host, "The three of us ran to school that day.");
 		Assert.Contains(1, User.StillDict[0].Keys);
@@ -121,10 +106,10 @@ public class SaveTests
 		Assert.DoesNotContain("m_uiLabelTitleInfo: Saved.", host.Show());
 		Assert.Contains("m_uiLabelTitle: 1  \nThe bell", host.Show());
 		Run(host, "tap AdvSaveCheckWinManager.OnClickNoButton");
-		Assert.Equal(Line(1, 1, "I am #<firstname> #<lastname>. Friends call me #<nickname>."), (int)Account()["SaveState"][0][3]);
+		Assert.Equal(Line(1, 1, "I am #<firstname> #<lastname>. Friends call me #<nickname>."), (int)Play.Account()["SaveState"][0][3]);
 		Run(host, "tap AdvSaveWinManager.OnClickSaveButton 0", "tap AdvSaveCheckWinManager.OnClickYesButton");
 		Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
-		Assert.Equal(new[] { 1, 1, 1, Line(1, 1, "The three of us ran to school that day."), -1, 0, 1 }, Ints(Account()["SaveState"][0]));
+		Assert.Equal(new[] { 1, 1, 1, Line(1, 1, "The three of us ran to school that day."), -1, 0, 1 }, Ints(Play.Account()["SaveState"][0]));
 		Assert.All(User.StillDict, stills => Assert.Empty(stills));
 		host.Shutdown();
 	}
@@ -269,11 +254,11 @@ public class SaveTests
 	public void AnEventSavesContinuesAndEndsWithTheHeroinesClearText()
 	{
 		WithEventAtSecondScene(content => {
-			GameHost host = Home();
+			GameHost host = Play.Home();
 			EventWithRin(host);
 			Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickSaveButton");
 			Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
-			Assert.Equal(new[] { 2, 1, 3, Line(1, 3, "This road is quiet. I like it."), 0 }, Ints(Account()["EventSaves"]["1"]));
+			Assert.Equal(new[] { 2, 1, 3, Line(1, 3, "This road is quiet. I like it."), 0 }, Ints(Play.Account()["EventSaves"]["1"]));
 			Run(host, "tap OkDialogSetWindow.OnClickOk", "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickTopButton",
 				"tap YesNoDialogSetWindow.OnClickYes");
 			Play.To(host, "TopToHome");
@@ -289,8 +274,8 @@ public class SaveTests
 			ReadTo(host, "Maybe we can walk here again.");
 			Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
 			Play.To(host, "TopToHome");
-			Assert.Equal(new[] { 2, 1, 3 }, Ints(Account()["AutoSave"]).Take(3));
-			Assert.Equal(1, (int)Account()["AlbumState"][1]["m_Clear"]["1"]);
+			Assert.Equal(new[] { 2, 1, 3 }, Ints(Play.Account()["AutoSave"]).Take(3));
+			Assert.Equal(1, (int)Play.Account()["AlbumState"][1]["m_Clear"]["1"]);
 			Assert.Equal("[000000]That was fun.", User.strScenarioEndSerif);
 			host.Shutdown();
 		});
@@ -302,7 +287,7 @@ public class SaveTests
 	public void AnEventTheServerNoLongerKnowsEndsWithARetryDialog()
 	{
 		WithEventAtSecondScene(content => {
-			GameHost host = Home();
+			GameHost host = Play.Home();
 			EventWithRin(host);
 			File.WriteAllText(content, File.ReadAllText(content).Replace("\"event_id\": 1,", "\"event_id\": 9,"));
 			ReadTo(host, "Maybe we can walk here again.");
@@ -325,7 +310,7 @@ public class SaveTests
 		string device = Play.NewDevice();
 		GameHost host;
 		if (inEvent) {
-			host = Home(device);
+			host = Play.Home(device);
 			Play.Do(host, "tap FooterButtons.OnClickEvent");
 			Play.To(host, "Event");
 			Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");

@@ -112,9 +112,7 @@ public class StartTests
 	[Fact]
 	public void HomeShowsBannersAndStartGoesToNameEntry()
 	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
+		GameHost host = Play.Home();
 		Assert.Equal(2, TopReceiverBanners());
 		Play.Do(host, "tap TopToHomeScene.OnClickRightButton");
 		Play.Do(host, "tap TopToHomeScene.OnClickLeftButton");

@@ -12,17 +12,9 @@ using Xunit;
 
 public class TicketTests
 {
-	static GameHost Home()
-	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
-		return host;
-	}
-
 	static GameHost Shop()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap FooterButtons.OnClickTickets");
 		Play.To(host, "TicketsBuy");
 		return host;
@@ -32,7 +24,7 @@ public class TicketTests
 	// a row picked, the player's character set.
 	static GameHost VoicePart(int row, int chara, bool prologue = false)
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		AppUserData user = Applications.Instance.AppUserData;
 		user.iVoiceStartSelectId = row;
 		user.iCharId = chara;
@@ -42,16 +34,9 @@ public class TicketTests
 		return host;
 	}
 
-	// The player's account as the server stand-in keeps it.
-	static JsonNode Account()
-	{
-		string file = Application.persistentDataPath.TrimEnd('/', '\\') + ".server.json";
-		return JsonNode.Parse(File.ReadAllText(file))["Accounts"].AsObject().Single().Value;
-	}
-
 	static bool VoiceOpen(int chara, int albumTitle)
 	{
-		JsonNode voices = Account()["AlbumState"][chara]["m_VoiceDict"];
+		JsonNode voices = Play.Account()["AlbumState"][chara]["m_VoiceDict"];
 		return (int?)voices[(albumTitle + 1).ToString()] == 1;
 	}
 
@@ -72,7 +57,7 @@ public class TicketTests
 	[Fact]
 	public void BannerOpensItsVoicePartAndATicketUnlocksIt()
 	{
-		GameHost host = Home();
+		GameHost host = Play.Home();
 		Play.Do(host, "tap ScrollViewCtrl.OnClickBurner 0");
 		Play.To(host, "VoicePartStartSelect");
 		Assert.Contains("m_uiLabelTitle: Mio and Rin", host.Show());
@@ -83,7 +68,7 @@ public class TicketTests
 		host.Wait(2f);
 		Play.Do(host, "tap VoicePartStartSelectUseTicketWinManager.OnClickYesButton");
 		ToAdv(host);
-		Assert.Equal(38, (int)Account()["FreeTickets"]);
+		Assert.Equal(38, (int)Play.Account()["FreeTickets"]);
 		Assert.True(VoiceOpen(0, 2) && VoiceOpen(1, 2));
 		Assert.Equal(AppUserData.eSelect.YES, Applications.Instance.AppUserData.eVoiceStartSelect);
 		host.Shutdown();
@@ -100,8 +85,8 @@ public class TicketTests
 		Assert.Contains("m_uiLabelTicketNum: 39", screen);
 		Assert.Contains("m_uiLabelPresentNum: ×0", screen);
 		Assert.Contains("NameLabel: [000000]Present: free ticket x3", screen);
-		Assert.Equal(39, (int)Account()["FreeTickets"]);
-		Assert.Empty(Account()["PresentState"].AsArray());
+		Assert.Equal(39, (int)Play.Account()["FreeTickets"]);
+		Assert.Empty(Play.Account()["PresentState"].AsArray());
 		BoxCollider box = (BoxCollider)typeof(TicketBuyScene).GetField("m_PBoxCollider", BindingFlags.Instance | BindingFlags.NonPublic)
 			.GetValue(GameHost.ActiveComponent("TicketBuyScene"));
 		Assert.False(box.enabled);
@@ -123,7 +108,7 @@ public class TicketTests
 		host.Wait(2f);
 		Assert.DoesNotContain("チケット購入に失敗しました", host.Show());
 		Assert.Equal(0, Applications.Instance.AppUserData.iTicketNum);
-		Assert.Equal(0, (int)Account()["PaidTickets"]);
+		Assert.Equal(0, (int)Play.Account()["PaidTickets"]);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
 	}
@@ -148,7 +133,7 @@ public class TicketTests
 		Assert.Equal(3, Applications.Instance.AppUserData.iTollTicketNum);
 		Assert.Contains("m_uiLabelTicketNum: 3", host.Show());
 		Assert.DoesNotContain("チケット購入に失敗しました", host.Show());
-		Assert.Equal(3, (int)Account()["PaidTickets"]);
+		Assert.Equal(3, (int)Play.Account()["PaidTickets"]);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
 	}
@@ -198,7 +183,7 @@ public class TicketTests
 		Play.Do(host, "tap VoicePartStartSelectScene.OnClickStartButton");
 		ToAdv(host);
 		Assert.True(VoiceOpen(1, 0));
-		Assert.Equal(0, (int)Account()["FreeTickets"]);
+		Assert.Equal(0, (int)Play.Account()["FreeTickets"]);
 		host.Shutdown();
 	}
 
@@ -234,7 +219,7 @@ public class TicketTests
 		host.Wait(2f);
 		Play.Do(host, "tap VoicePartStartSelectUseTicketWinManager.OnClickYesButton");
 		ToAdv(host);
-		Assert.Equal(38, (int)Account()["FreeTickets"]);
+		Assert.Equal(38, (int)Play.Account()["FreeTickets"]);
 		host.Shutdown();
 	}
 
@@ -251,7 +236,7 @@ public class TicketTests
 		Assert.False(VoiceOpen(0, 1));
 		if (from == SceneID.NONE) {
 			Assert.Equal(AppUserData.eSelect.NO, Applications.Instance.AppUserData.eVoiceStartSelect);
-			Assert.Equal(0, (int)Account()["AlbumState"][0]["m_VoiceDict"]["2"]);
+			Assert.Equal(0, (int)Play.Account()["AlbumState"][0]["m_VoiceDict"]["2"]);
 		}
 		else {
 			Assert.Equal(-1, Applications.Instance.AppUserData.iVoiceStartSelectId);
