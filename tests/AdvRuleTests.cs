@@ -13,9 +13,7 @@ public class AdvRuleTests
 	// A player named Mori Aki ("Bun" for friends) back at home after the prologue's first line.
 	static GameHost Player()
 	{
-		GameHost host = Play.Boot("Title");
-		Play.Do(host, "tap TitleScene.OnClickNewGame");
-		Play.To(host, "TopToHome");
+		GameHost host = Play.Home();
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		Play.Do(host, "type m_uiInputSurName Mori");
