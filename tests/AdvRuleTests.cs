@@ -13,16 +13,7 @@ public class AdvRuleTests
 	// A player named Mori Aki ("Bun" for friends) back at home after the prologue's first line.
 	static GameHost Player()
 	{
-		GameHost host = Play.Home();
-		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
-		Play.To(host, "EntryName");
-		Play.Do(host, "type m_uiInputSurName Mori");
-		Play.Do(host, "type m_uiInputName Aki");
-		Play.Do(host, "type m_uiInputPetName Bun");
-		Play.Do(host, "tap EntryNameScene.OnClickDecisionButton");
-		host.Wait(2f);
-		Play.Do(host, "tap EntryNameScene.OnClickYesButton");
-		Play.To(host, "GameToADV");
+		GameHost host = Play.NewGame("Bun");
 		TapUntil(host, "m_TextLabal: I am Aki Mori.");
 		Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickTopButton", "tap YesNoDialogSetWindow.OnClickYes");
 		Play.To(host, "TopToHome");

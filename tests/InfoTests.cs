@@ -13,18 +13,6 @@ public class InfoTests
 		return Engine.Objects.LastOrDefault(o => o.activeInHierarchy && o.name == name);
 	}
 
-	// With the server content changed; the variable is cleared again.
-	static void WithData(Func<string, string> change, Action run)
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA", Play.DataWith(change));
-		try {
-			run();
-		}
-		finally {
-			Environment.SetEnvironmentVariable("GAME_DATA", null);
-		}
-	}
-
 	[Fact]
 	public void NoticesFromTheMenuClearTheBadgeAndOpenTheirEvent()
 	{
@@ -50,8 +38,8 @@ public class InfoTests
 	[InlineData("3000-01-01 00:00:00", false)]
 	public void ANoticeOffersItsEventOnceItOpens(string openDate, bool offered)
 	{
-		WithData(c => c.Replace("\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"2020-01-01 00:00:00\"",
-			"\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"" + openDate + "\""), () => {
+		Play.WithData(c => c.Replace("\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"2020-01-01 00:00:00\"",
+			"\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"" + openDate + "\""), _ => {
 			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump NOTICE");
 			Play.To(host, "Notice");
@@ -166,9 +154,9 @@ public class InfoTests
 	[Fact]
 	public void ATreeAfterAPlainEntryOpens()
 	{
-		WithData(c => c.Replace("\"title\": \"Tickets\",\n      \"sub_title\": \"\"", "\"title\": \"Tickets\",\n      \"sub_title\": \"\""
+		Play.WithData(c => c.Replace("\"title\": \"Tickets\",\n      \"sub_title\": \"\"", "\"title\": \"Tickets\",\n      \"sub_title\": \"\""
 			+ ", \"text\": \"[000000]Tickets open voice parts.\", \"banner_file_name\": \"\", \"link_title\": \"\", \"link_url\": \"\", \"button_flg\": 0 },\n"
-			+ "    { \"title\": \"Tickets\", \"sub_title\": \"Free tickets\""), () => {
+			+ "    { \"title\": \"Tickets\", \"sub_title\": \"Free tickets\""), _ => {
 			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump HELP");
 			Play.To(host, "Help");

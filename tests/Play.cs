@@ -32,6 +32,22 @@ public static class Play
 		return host;
 	}
 
+	// A new game from home: Mori Aki (called by that pet name) entered at name entry, the prologue begun.
+	public static GameHost NewGame(string petName, string device = null)
+	{
+		GameHost host = Home(device);
+		Do(host, "tap TopToHomeScene.OnClickGameStartButton");
+		To(host, "EntryName");
+		Do(host, "type m_uiInputSurName Mori");
+		Do(host, "type m_uiInputName Aki");
+		Do(host, "type m_uiInputPetName " + petName);
+		Do(host, "tap EntryNameScene.OnClickDecisionButton");
+		host.Wait(2f);
+		Do(host, "tap EntryNameScene.OnClickYesButton");
+		To(host, "GameToADV");
+		return host;
+	}
+
 	// The player's account as the server stand-in keeps it (in a file beside the device folder).
 	public static JsonNode Account()
 	{
@@ -49,6 +65,19 @@ public static class Play
 	public static void Do(GameHost host, string command)
 	{
 		Assert.Equal("", host.Exec(command));
+	}
+
+	// Runs with the server content changed (GAME_DATA points at the changed copy; cleared after).
+	public static void WithData(Func<string, string> change, Action<string> run)
+	{
+		string data = DataWith(change);
+		Environment.SetEnvironmentVariable("GAME_DATA", data);
+		try {
+			run(data);
+		}
+		finally {
+			Environment.SetEnvironmentVariable("GAME_DATA", null);
+		}
 	}
 
 	// A copy of data/ whose server content the test changes (the resources stay shared).

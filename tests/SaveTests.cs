@@ -31,16 +31,7 @@ public class SaveTests
 	// A new player who entered the names: the prologue's first line on screen.
 	static GameHost Player(string device)
 	{
-		GameHost host = Play.Home(device);
-		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
-		Play.To(host, "EntryName");
-		Play.Do(host, "type m_uiInputSurName Mori");
-		Play.Do(host, "type m_uiInputName Aki");
-		Play.Do(host, "type m_uiInputPetName Aki");
-		Play.Do(host, "tap EntryNameScene.OnClickDecisionButton");
-		host.Wait(2f);
-		Play.Do(host, "tap EntryNameScene.OnClickYesButton");
-		Play.To(host, "GameToADV");
+		GameHost host = Play.NewGame("Aki", device);
 		ReadTo(host, "I am Aki Mori.");
 		return host;
 	}
@@ -237,14 +228,7 @@ public class SaveTests
 
 	static void WithEventAtSecondScene(Action<string> test)
 	{
-		string data = Play.DataWith(c => c.Replace("\"first_scene_id\": 1,", "\"first_scene_id\": 2,"));
-		Environment.SetEnvironmentVariable("GAME_DATA", data);
-		try {
-			test(Path.Combine(data, "server", "content.json"));
-		}
-		finally {
-			Environment.SetEnvironmentVariable("GAME_DATA", null);
-		}
+		Play.WithData(c => c.Replace("\"first_scene_id\": 1,", "\"first_scene_id\": 2,"), data => test(Path.Combine(data, "server", "content.json")));
 	}
 
 	// A15 (and A10's server auto-save): in an event the menu's save goes to event/set_save/ (a

@@ -29,25 +29,20 @@ public class StartTests
 	[Fact]
 	public void ForcedUpdateStopsAtTheLogoWithItsDialog()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA", Play.DataWith(c => c.Replace("\"min_bundle_version_code\": 0", "\"min_bundle_version_code\": 2")));
-		try {
+		Play.WithData(c => c.Replace("\"min_bundle_version_code\": 0", "\"min_bundle_version_code\": 2"), _ => {
 			GameHost host = new GameHost();
 			host.Boot(Play.NewDevice());
 			host.Wait(20f);
 			Assert.Equal(new[] { "InitializationLogo" }, GameHost.Visited);
 			Assert.Equal("", PlayerPrefs.GetString("UserId", ""));
 			host.Shutdown();
-		}
-		finally {
-			Environment.SetEnvironmentVariable("GAME_DATA", null);
-		}
+		});
 	}
 
 	[Fact]
 	public void MaintenanceShowsItsMessage()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA", Play.DataWith(c => c.Replace("\"maintenance\": false", "\"maintenance\": true")));
-		try {
+		Play.WithData(c => c.Replace("\"maintenance\": false", "\"maintenance\": true"), _ => {
 			GameHost host = new GameHost();
 			host.Boot(Play.NewDevice());
 			host.Wait(20f);
@@ -57,10 +52,7 @@ public class StartTests
 			Assert.Contains("The server is under maintenance.", host.Show());
 			Assert.Equal(new[] { "InitializationLogo" }, GameHost.Visited);
 			host.Shutdown();
-		}
-		finally {
-			Environment.SetEnvironmentVariable("GAME_DATA", null);
-		}
+		});
 	}
 
 	[Fact]
