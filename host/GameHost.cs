@@ -194,12 +194,23 @@ public partial class GameHost
 		StringBuilder sb = new StringBuilder("[" + SceneName + "]");
 		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy)) {
 			foreach (UILabel label in Engine.ComponentsOf(go).OfType<UILabel>()) {
-				if (label.enabled && !string.IsNullOrWhiteSpace(label.text)) {
+				if (label.enabled && !string.IsNullOrWhiteSpace(label.text) && !FadedOut(go)) {
 					sb.Append('\n').Append(go.name).Append(": ").Append(label.text);
 				}
 			}
 		}
 		return sb.ToString();
+	}
+
+	// A window faded out: alpha 0 on the object or a parent, through a widget, a panel or a tween.
+	static bool FadedOut(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent) {
+			if (Engine.ComponentsOf(t.gameObject).Any(c => (c is UIRect r && r.alpha <= 0f) || (c is TweenAlpha a && a.value <= 0f))) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public static Component ActiveComponent(string className)

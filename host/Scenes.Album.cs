@@ -20,6 +20,7 @@ public partial class GameHost
 		AlbumCharaScrollCtrl scroll = Get<AlbumCharaScrollCtrl>(chara, "m_ScrollCtrl");
 		Link(scroll, "m_CharaSelectWinMgr", chara);
 		Link(scroll, "m_InputSendObj", root);
+		Set(scroll, "m_fMagnitude", 1f);
 		Transform wrap = scroll.transform.FindChild("WrapContent");
 		foreach (GameObject item in (GameObject[])Sized(scroll, "m_ItemObject", Characters)) {
 			item.transform.parent = wrap;

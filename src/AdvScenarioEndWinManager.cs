@@ -134,6 +134,7 @@ public class AdvScenarioEndWinManager : MonoBehaviour
 
 	public void OnClickAlbumButton()
 	{
+		Applications.Instance.NextSceneId = SceneID.NONE;
 		StartCoroutine(SceneJump(SceneID.ALBUM));
 	}
 

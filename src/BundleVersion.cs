@@ -4,16 +4,14 @@
 /// </summary>
 public static class BundleVersion
 {
-	private const string CODE = "1";
 	private const string NAME = "1.0.0";
 
 	/// <summary>
-	/// The version code as a number string. The callers pass Applications.appVersion; the code
-	/// held here is what is sent.
+	/// The version code as a number string: the code of the version passed (Applications.appVersion).
 	/// </summary>
 	public static string GetCode(string tAppVersion)
 	{
-		return CODE;
+		return tAppVersion;
 	}
 
 	public static string GetName()

@@ -369,6 +369,15 @@ public class ScrollViewCtrl : MonoBehaviour {
 
         //選択したイベントのIDを保存
         Applications.Instance.AppUserData.iVoiceStartSelectId = iSelectId;
+        if (m_ScrollEventDataList[id].InformationType == TopReceiver.eInformationType.EVENT)
+        {
+            // パート選択は ScriptInfoSelect[0] のシーンから始まる
+            TableData.VoiceStartSelectSerifTableData tSerifData = TableData.VoiceStartSelectSerifTableDataManager.Instance.GetData(iSelectId);
+            AppUserData.ScriptInfo tInfo = new AppUserData.ScriptInfo();
+            tInfo.iChapterId = tSerifData.iChapterId;
+            tInfo.iSceneId = tSerifData.iSceneId;
+            Applications.Instance.AppUserData.ScriptInfoSelect[0] = tInfo;
+        }
 
         // シーンのJump先を設定
         SceneID eSceneId = (m_ScrollEventDataList[id].InformationType == TopReceiver.eInformationType.EVENT ? SceneID.VOICE_PART_START_SELECT : SceneID.VOICE_PART_RANKING);

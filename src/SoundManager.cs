@@ -604,8 +604,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	}
 	
 	/// <summary>
-	/// Returns the index of a newly created source, and -1 in every other case, including when an
-	/// idle source is reused. New sources are created only up to m_iMaxSE.
+	/// Returns the index of the source the SE plays on, and -1 when it can't play.
+	/// New sources are created only up to m_iMaxSE.
 	/// </summary>
 	public int PlaySE(string seName)
 	{
@@ -627,9 +627,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 			
 			source = this.gameObject.AddComponent<AudioSource>();
 			m_SeSources.Add(source);			
-			
-			index = m_SeSources.Count - 1;
 		}
+		index = m_SeSources.IndexOf(source);
 		
 		source.clip = m_SeCache[seName].clip;
 		// The SE volume is taken from the BGM volume setting.

@@ -477,7 +477,7 @@ public class VoicePartStartSelectScene : BaseScene
 					else
 					{
 						yield return StartCoroutine(
-							DoNotAdvVoiTicketReceiver(m_App.AppUserData.iCharId, bFree));
+							DoNotAdvVoiTicketReceiver(voiceData.iCharaId[0], bFree));
 					}
 
 				}
@@ -632,7 +632,7 @@ public class VoicePartStartSelectScene : BaseScene
 				}
 				else
 				{
-					yield return StartCoroutine(VoiceReceiver(m_App.AppUserData.iCharId, 0));
+					yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId[0], 0));
 				}
 			}
 		}
@@ -648,7 +648,7 @@ public class VoicePartStartSelectScene : BaseScene
 			}
 			else
 			{
-				yield return StartCoroutine(VoiceReceiver(m_App.AppUserData.iCharId, iItemId));
+				yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId[0], iItemId));
 			}
 		}
 	}

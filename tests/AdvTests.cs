@@ -13,9 +13,9 @@ public class AdvTests
 	const string Tap = "tap AdvUiManager.OnClickScreenButton";
 
 	// A new game as the start select screen starts one: the first scenario from its first command.
-	static GameHost NewGame()
+	static GameHost NewGame(GameHost host = null)
 	{
-		GameHost host = Play.Home();
+		host = host ?? Play.Home();
 		Applications.Instance.ADVStartInit();
 		Applications.Instance.AppUserData.bPrologueFlag = true;
 		Applications.Instance.SendMessage("SceneJump", SceneID.GAME_TO_ADV);
@@ -318,12 +318,13 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A7: return to top asks first (No stays); Yes stops the music and goes home.
+	// A7: return to top asks first (No stays); Yes stops the music and goes home. A second new game
+	// in the session plays the bell again and goes past it.
 	[Fact]
 	public void ReturnToTopAsksThenStopsTheMusicAndGoesHome()
 	{
 		GameHost host = NewGame();
-		TapUntil(host, "m_TextLabal: I am Ken Sato.");
+		TapUntil(host, "m_TextLabal: The bell! We will be late.");
 		Menu(host, "OnClickTopButton");
 		Assert.Contains("m_uiLabelTitleInfo: Return to the home screen?", host.Show());
 		Play.Do(host, "tap YesNoDialogSetWindow.OnClickNo");
@@ -334,6 +335,8 @@ public class AdvTests
 		host.Wait(0.5f);
 		Assert.False(SoundManager.Instance.IsPlayingBGM());
 		Play.To(host, "TopToHome");
+		NewGame(host);
+		TapUntil(host, "m_TextLabal: The three of us ran to school that day.");
 		host.Shutdown();
 	}
 

@@ -195,7 +195,8 @@ public class AlbumTests
 		host.Shutdown();
 	}
 
-	// A scenario serial code entered once stays in the special page and starts its story from there.
+	// A scenario serial code entered once stays in the special page and starts its story from there;
+	// the story ends with its popup, whose Album button goes back with no album replay left pending.
 	[Fact]
 	public void TheSpecialPageStartsAClaimedBonusScenario()
 	{
@@ -211,6 +212,14 @@ public class AlbumTests
 		Assert.True(user.bSerialCodeFlag);
 		Assert.Equal("[000000]You finished the special story.", user.strScenarioEndInfo);
 		Assert.Equal(SceneID.ALBUM, Applications.Instance.NextSceneId);
+		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: Look at this picture.")));
+		for (int i = 0; i < 10 && !host.Show().Contains("m_uiLabelInfo: [000000]You finished the special story."); i++) {
+			host.Exec("tap AdvUiManager.OnClickScreenButton");
+			host.Wait(1.5f);
+		}
+		Play.Do(host, "tap AdvScenarioEndWinManager.OnClickAlbumButton");
+		Play.To(host, "Album");
+		Assert.Equal(SceneID.NONE, Applications.Instance.NextSceneId);
 		host.Shutdown();
 	}
 

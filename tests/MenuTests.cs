@@ -285,7 +285,7 @@ public class MenuTests
 		Play.To(host, "GameToADV");
 		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: ")));
 		Assert.True(User.bSerialCodeFlag);
-		Assert.Equal(new[] { 1, 1 }, new[] { User.iChapterId, User.iSceneId });
+		Assert.Equal(new[] { 2, 1 }, new[] { User.iChapterId, User.iSceneId });
 		Assert.Equal("[000000]You finished the special story.", User.strScenarioEndInfo);
 		host.Shutdown();
 	}

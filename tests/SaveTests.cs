@@ -257,6 +257,8 @@ public class SaveTests
 			Run(host, "tap YesNoDialogSetWindow.OnClickYes", "tap OkDialogSetWindow.OnClickOk");
 			ReadTo(host, "Maybe we can walk here again.");
 			Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
+			Assert.True(host.RunUntil(() => host.Show().Contains("m_uiLabelInfo: The event story is cleared.")));
+			Play.Do(host, "tap AdvScenarioEndWinManager.OnClickTopButton");
 			Play.To(host, "TopToHome");
 			Assert.Equal(new[] { 2, 1, 3 }, Ints(Play.Account()["AutoSave"]).Take(3));
 			Assert.Equal(1, (int)Play.Account()["AlbumState"][1]["m_Clear"]["1"]);

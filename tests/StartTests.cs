@@ -22,6 +22,7 @@ public class StartTests
 
 		host = Play.Boot("TopToHome", device);
 		Assert.DoesNotContain("Title", GameHost.Visited);
+		Assert.DoesNotContain("LoadingToDL", GameHost.Visited);
 		Assert.Equal(key, Applications.Instance.AppUserData.strRandKey);
 		host.Shutdown();
 	}
@@ -105,13 +106,27 @@ public class StartTests
 	public void HomeShowsBannersAndStartGoesToNameEntry()
 	{
 		GameHost host = Play.Home();
-		Assert.Equal(2, TopReceiverBanners());
+		Assert.Equal(3, TopReceiverBanners());
 		Play.Do(host, "tap TopToHomeScene.OnClickRightButton");
 		Play.Do(host, "tap TopToHomeScene.OnClickLeftButton");
 		host.Wait(2f);
 		Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
 		Play.To(host, "EntryName");
 		host.Shutdown();
+	}
+
+	// A banner that is neither an event nor a link jumps to a screen that does not exist: home stays.
+	[Fact]
+	public void ABannerToNoScreenLeavesHomeStanding()
+	{
+		Play.WithData(c => c.Replace("\"direct_link_flg\": \"1\"", "\"direct_link_flg\": \"0\""), _ => {
+			GameHost host = Play.Home();
+			Play.Do(host, "tap ScrollViewCtrl.OnClickBurner 1");
+			host.Wait(5f);
+			Play.Do(host, "tap TopToHomeScene.OnClickGameStartButton");
+			Assert.True(host.RunUntil(() => host.SceneName == "EntryName"));
+			host.Shutdown();
+		});
 	}
 
 	static int TopReceiverBanners()

@@ -68,6 +68,7 @@ public class TicketTests
 		host.Wait(2f);
 		Play.Do(host, "tap VoicePartStartSelectUseTicketWinManager.OnClickYesButton");
 		ToAdv(host);
+		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: I am Ken Sato.")));
 		Assert.Equal(38, (int)Play.Account()["FreeTickets"]);
 		Assert.True(VoiceOpen(0, 2) && VoiceOpen(1, 2));
 		Assert.Equal(AppUserData.eSelect.YES, Applications.Instance.AppUserData.eVoiceStartSelect);
@@ -175,11 +176,12 @@ public class TicketTests
 		host.Shutdown();
 	}
 
-	// A free voice part opens without a ticket (pay_flg 1, no item).
+	// A free voice part opens without a ticket (pay_flg 1, no item), for the row's character even
+	// when the player has none yet (as from a home banner).
 	[Fact]
 	public void FreeVoicePartStartsWithoutATicket()
 	{
-		GameHost host = VoicePart(3, 1);
+		GameHost host = VoicePart(3, -1);
 		Play.Do(host, "tap VoicePartStartSelectScene.OnClickStartButton");
 		ToAdv(host);
 		Assert.True(VoiceOpen(1, 0));

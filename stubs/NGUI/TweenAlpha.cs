@@ -38,6 +38,15 @@ public class TweenAlpha : UITweener
 		return mRect;
 	}
 
+	// The pair on blank content: the first fades in (0 to 1), the second out (1 to 0), the order
+	// PopupAlphaAnimation reads them in.
+	protected override void OnPlaceholder()
+	{
+		bool first = System.Array.Find(Engine.ComponentsOf(gameObject), c => c is TweenAlpha) == this;
+		from = first ? 0f : 1f;
+		to = first ? 1f : 0f;
+	}
+
 	protected override void OnUpdate(float factor)
 	{
 		value = from + (to - from) * factor;

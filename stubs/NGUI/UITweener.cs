@@ -20,7 +20,13 @@ public abstract class UITweener : MonoBehaviour
 		if (gameObject.placeholder)
 		{
 			enabled = false;
+			OnPlaceholder();
 		}
+	}
+
+	// Sets the values a scene gives a tween of this kind on blank content.
+	protected virtual void OnPlaceholder()
+	{
 	}
 
 	// Applies the value at factor (0 = from, 1 = to).

@@ -11,6 +11,11 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index)
 		{
+			if (Engine.SceneNames == null || index < 0 || index >= Engine.SceneNames.Length)
+			{
+				Engine.Error("Application.LoadLevel: no scene at index " + index, null);
+				return;
+			}
 			Engine.pendingLevel = index;
 		}
 

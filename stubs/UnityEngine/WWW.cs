@@ -259,10 +259,11 @@ namespace UnityEngine
 			return query < 0 ? url : url.Substring(0, query);
 		}
 
-		// <Folder>/<SHA-1 of the URL without its query>/<version>
+		// <Folder>/<SHA-1 of the URL's path>/<version>: host and port stay out, as the servers' port changes between runs
 		internal static string FileFor(string url, int version)
 		{
-			string key = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(WithoutQuery(url))));
+			string path = Uri.TryCreate(url, UriKind.Absolute, out Uri uri) ? uri.AbsolutePath : WithoutQuery(url);
+			string key = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(path)));
 			return Path.Combine(Folder, key, version.ToString(CultureInfo.InvariantCulture));
 		}
 
