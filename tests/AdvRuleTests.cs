@@ -8,13 +8,11 @@ using Xunit;
 
 public class AdvRuleTests
 {
-	const string Tap = "tap AdvUiManager.OnClickScreenButton";
-
 	// A player named Mori Aki ("Bun" for friends) back at home after the prologue's first line.
 	static GameHost Player()
 	{
 		GameHost host = Play.NewGame("Bun");
-		TapUntil(host, "m_TextLabal: I am Aki Mori.");
+		Play.TapUntil(host, "m_TextLabal: I am Aki Mori.");
 		Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickTopButton", "tap YesNoDialogSetWindow.OnClickYes");
 		Play.To(host, "TopToHome");
 		return host;
@@ -41,19 +39,6 @@ public class AdvRuleTests
 		}
 	}
 
-	// Taps the screen until it shows the text (while the scene stays).
-	static void TapUntil(GameHost host, string text)
-	{
-		string scene = host.SceneName;
-		for (int i = 0; i < 40 && !host.Show().Contains(text); i++) {
-			if (host.SceneName == scene) {
-				host.Exec(Tap);
-			}
-			host.Wait(1f);
-		}
-		Assert.Contains(text, host.Show());
-	}
-
 	static string Label(GameHost host, string name)
 	{
 		string line = host.Show().Split('\n').FirstOrDefault(l => l.StartsWith(name + ": "));
@@ -65,9 +50,9 @@ public class AdvRuleTests
 	public void NameTagsAndRubyOfAMessage()
 	{
 		GameHost host = At("tags");
-		TapUntil(host, "m_TextLabal: I am Mori Aki, or Mori Aki: MoriAki and MoriAki. Call me Bun or Bun.");
+		Play.TapUntil(host, "m_TextLabal: I am Mori Aki, or Mori Aki: MoriAki and MoriAki. Call me Bun or Bun.");
 		Assert.Contains("m_NameLabel: Mori Aki", host.Show());
-		TapUntil(host, "m_TextLabal: Kanji and kana, Bun.");
+		Play.TapUntil(host, "m_TextLabal: Kanji and kana, Bun.");
 		host.Wait(1f);
 		Assert.Equal("[00000000][ffffffff][sup]KAN-JI[/sup][00000000] and [ffffffff][sup]KA-NA[/sup]", Label(host, "m_TextRubyLabal"));
 		Assert.Empty(Engine.Errors);
@@ -80,14 +65,14 @@ public class AdvRuleTests
 	public void AChoiceGroupLeavesOutItsDisabledChoice()
 	{
 		GameHost host = At("choice");
-		TapUntil(host, "Label: Choice C");
+		Play.TapUntil(host, "Label: Choice C");
 		Assert.Contains("Label: Choice A", host.Show());
 		Assert.DoesNotContain("Choice B", host.Show());
 		Play.Do(host, "tap AdvBranchManager.OnClickBranchButton 1");
 		host.Wait(1f);
 		Play.Do(host, "tap YesNoDialogSetWindow.OnClickYes");
 		Play.To(host, "GameToADV");
-		TapUntil(host, "m_TextLabal: The sun is setting. Who will you walk home with?");
+		Play.TapUntil(host, "m_TextLabal: The sun is setting. Who will you walk home with?");
 		Assert.Equal(20, Applications.Instance.AppUserData.iIntimacyAll);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
@@ -98,7 +83,7 @@ public class AdvRuleTests
 	public void AJumpBackRunsThePartAgain()
 	{
 		GameHost host = At("lap");
-		TapUntil(host, "m_TextLabal: Two rounds done.");
+		Play.TapUntil(host, "m_TextLabal: Two rounds done.");
 		List<string> log = Applications.Instance.messageLog;
 		Assert.Equal(new[] { "Asano Mio\nRound we go.", "Asano Mio\nRound we go.", "Asano Mio\nTwo rounds done." }, log.Skip(log.Count - 3));
 		Assert.Empty(Engine.Errors);
@@ -118,7 +103,7 @@ public class AdvRuleTests
 	public void TheConditionalBranchOnAParameter(string label, string line)
 	{
 		GameHost host = At(label);
-		TapUntil(host, "m_TextLabal: " + line);
+		Play.TapUntil(host, "m_TextLabal: " + line);
 		Assert.Empty(Engine.Errors);
 		host.Shutdown();
 	}
@@ -129,7 +114,7 @@ public class AdvRuleTests
 	public void AResumedSaveRebuildsTheSceneFromTheCommandsBeforeIt()
 	{
 		GameHost host = At("restore");
-		TapUntil(host, "m_TextLabal: Rin has gone home.");
+		Play.TapUntil(host, "m_TextLabal: Rin has gone home.");
 		Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickSaveButton", "tap AdvSaveWinManager.OnClickSaveButton 0",
 			"tap OkDialogSetWindow.OnClickOk", "tap AdvMenuWinManager.OnClickTopButton", "tap YesNoDialogSetWindow.OnClickYes");
 		Play.To(host, "TopToHome");

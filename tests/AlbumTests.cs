@@ -213,10 +213,7 @@ public class AlbumTests
 		Assert.Equal("[000000]You finished the special story.", user.strScenarioEndInfo);
 		Assert.Equal(SceneID.ALBUM, Applications.Instance.NextSceneId);
 		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: Look at this picture.")));
-		for (int i = 0; i < 10 && !host.Show().Contains("m_uiLabelInfo: [000000]You finished the special story."); i++) {
-			host.Exec("tap AdvUiManager.OnClickScreenButton");
-			host.Wait(1.5f);
-		}
+		Play.TapUntil(host, "m_uiLabelInfo: [000000]You finished the special story.");
 		Play.Do(host, "tap AdvScenarioEndWinManager.OnClickAlbumButton");
 		Play.To(host, "Album");
 		Assert.Equal(SceneID.NONE, Applications.Instance.NextSceneId);

@@ -61,6 +61,19 @@ public static class Play
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Taps the screen until it shows the text (while the scene stays).
+	public static void TapUntil(GameHost host, string text)
+	{
+		string scene = host.SceneName;
+		for (int i = 0; i < 40 && !host.Show().Contains(text); i++) {
+			if (host.SceneName == scene) {
+				host.Exec("tap AdvUiManager.OnClickScreenButton");
+			}
+			host.Wait(1f);
+		}
+		Assert.Contains(text, host.Show());
+	}
+
 	// Taps (or types) and says nothing went wrong.
 	public static void Do(GameHost host, string command)
 	{
