@@ -371,12 +371,15 @@ public class ScrollViewCtrl : MonoBehaviour {
         Applications.Instance.AppUserData.iVoiceStartSelectId = iSelectId;
         if (m_ScrollEventDataList[id].InformationType == TopReceiver.eInformationType.EVENT)
         {
-            // パート選択は ScriptInfoSelect[0] のシーンから始まる
+            // パート選択は ScriptInfoSelect[0]、「次回から表示しない」は [1] の、どちらも同じ行のシーンから始まる
             TableData.VoiceStartSelectSerifTableData tSerifData = TableData.VoiceStartSelectSerifTableDataManager.Instance.GetData(iSelectId);
-            AppUserData.ScriptInfo tInfo = new AppUserData.ScriptInfo();
-            tInfo.iChapterId = tSerifData.iChapterId;
-            tInfo.iSceneId = tSerifData.iSceneId;
-            Applications.Instance.AppUserData.ScriptInfoSelect[0] = tInfo;
+            for (int i = 0; i < 2; ++i)
+            {
+                AppUserData.ScriptInfo tInfo = new AppUserData.ScriptInfo();
+                tInfo.iChapterId = tSerifData.iChapterId;
+                tInfo.iSceneId = tSerifData.iSceneId;
+                Applications.Instance.AppUserData.ScriptInfoSelect[i] = tInfo;
+            }
         }
 
         // シーンのJump先を設定

@@ -75,6 +75,20 @@ public class TicketTests
 		host.Shutdown();
 	}
 
+	// "Don't show again" on a banner's voice part plays the row's scene without the voice.
+	[Fact]
+	public void BannerPassedOverPlaysItsSceneWithoutTheVoice()
+	{
+		GameHost host = Play.Home();
+		Play.Do(host, "tap ScrollViewCtrl.OnClickBurner 0");
+		Play.To(host, "VoicePartStartSelect");
+		Play.Do(host, "tap VoicePartStartSelectScene.OnClickDoNotAskButton");
+		ToAdv(host);
+		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: I am Ken Sato.")));
+		Assert.False(Applications.Instance.AppUserData.bVoiceScenarioFlag);
+		host.Shutdown();
+	}
+
 	[Fact]
 	public void PresentsBecomeFreeTicketsAndTheCountRefreshes()
 	{
