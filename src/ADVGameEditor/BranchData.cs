@@ -12,9 +12,8 @@ namespace ADVGameEditor
 		public BranchData Load(string strPath)
 		{
 			////Load的process
-			string strPath2 = "BranchData.xml";
 			BranchData data = null;
-			data = ( BranchData ) XMLSerialize.Load( strPath2 , typeof(BranchData) );
+			data = ( BranchData ) XMLSerialize.Load( strPath , typeof(BranchData) );
 			return data;
 		}
 
