@@ -292,9 +292,8 @@ namespace ADVGameEditorScript
         //
         public float GetMessageSpeed()
         {
-            // A value boxed as double cannot be unboxed to float, so this cast throws unless a
-            // float was stored in slot 6.
-            return (float)(_object[(int)COMMAND_INDEX.MESSAGE_SPEED]);
+            // The value in slot 6 is converted to float whether it was boxed as float or double.
+            return Convert.ToSingle(_object[(int)COMMAND_INDEX.MESSAGE_SPEED]);
         }
 
 
@@ -681,9 +680,13 @@ namespace ADVGameEditorScript
             else
             {
                 object value = _object[(int)COMMAND_INDEX.WAIT];
-                // Any non-bool WAIT value, such as a double 0.0, becomes true. Only a real bool
-                // keeps its value.
-                if (value.GetType() != typeof(bool))
+                // A numeric WAIT value becomes true unless it is zero. Any other non-bool value
+                // becomes true. Only a real bool keeps its value.
+                if (value is double || value is float || value is long || value is int)
+                {
+                    _object[(int)COMMAND_INDEX.WAIT] = Convert.ToDouble(value) != 0.0;
+                }
+                else if (value.GetType() != typeof(bool))
                 {
                     _object[(int)COMMAND_INDEX.WAIT] = true;
                 }
@@ -815,9 +818,8 @@ namespace ADVGameEditorScript
 
         public float QuakeSize
         {
-            // Unboxes slot 6 as int and widens it to float. The setter stores a boxed float, which
-            // this getter cannot read back without throwing.
-            get { return (int)_object[(int)COMMAND_INDEX.PARAM_06]; }
+            // Converts the numeric value in slot 6 to float, whatever numeric type was stored.
+            get { return Convert.ToSingle(_object[(int)COMMAND_INDEX.PARAM_06]); }
             set { _object[(int)COMMAND_INDEX.PARAM_06] = value; }
         }
 
@@ -884,15 +886,15 @@ namespace ADVGameEditorScript
         //X座標
         public int PositionX
         {
-            // The value is read as double and truncated toward zero, so 12.9 gives 12. The setter
-            // stores a boxed int, which this getter cannot read back without throwing.
-            get { return (int)((double)_object[(int)COMMAND_INDEX.POS_X]); }
+            // The value is read as double and truncated toward zero, so 12.9 gives 12. A boxed int
+            // stored by the setter is read back as well.
+            get { return (int)Convert.ToDouble(_object[(int)COMMAND_INDEX.POS_X]); }
             set { _object[(int)COMMAND_INDEX.POS_X] = value; }
         }
         //Y座標
         public int PositionY
         {
-            get { return (int)((double)_object[(int)COMMAND_INDEX.POS_Y]); }
+            get { return (int)Convert.ToDouble(_object[(int)COMMAND_INDEX.POS_Y]); }
             set { _object[(int)COMMAND_INDEX.POS_Y] = value; }
         }
     }
@@ -929,9 +931,9 @@ namespace ADVGameEditorScript
         }
         public bool LoopFlg
         {
-            // The loop flag is taken from slot 6, while GetBgmLoop reads slot 8.
-            get { return (bool)_object[(int)COMMAND_INDEX.PARAM_06]; }
-            set { _object[(int)COMMAND_INDEX.PARAM_06] = value; }
+            // The loop flag is kept in slot 8, the same slot GetBgmLoop reads.
+            get { return (bool)_object[(int)COMMAND_INDEX.BGM_LOOP]; }
+            set { _object[(int)COMMAND_INDEX.BGM_LOOP] = value; }
         }
     };
 
