@@ -38,24 +38,25 @@ public class AdvAutoSaveReceiver : BaseReceiver
 		json.AddField("voice_flg", (userData.bVoiceScenarioFlag ? 1 : 0) );
 		json.AddField("prologue_flg", (userData.bPrologueFlag ? 1 : 0) );
 
-		// A pending movie id and clear flag are sent once and then reset to 0, so a later save
-		// does not resend them.
+		// A pending movie id and clear flag are sent and then reset to 0 once the send succeeds,
+		// so a later save does not resend them.
+		int iSentMovieId = Applications.Instance.AppUserData.iMovieId;
+		int iSentClearFlag = Applications.Instance.AppUserData.iClearFlag;
 		if(Applications.Instance.AppUserData.iMovieId != 0)
 		{
 			json.AddField("movie_id", Applications.Instance.AppUserData.iMovieId);
-			Applications.Instance.AppUserData.iMovieId = 0;
 		}
 
 		if(Applications.Instance.AppUserData.iClearFlag != 0)
 		{
 			json.AddField("clear_id", Applications.Instance.AppUserData.iClearFlag);
-			Applications.Instance.AppUserData.iClearFlag = 0;
 		}
 
 		// 立ち絵
 		bool bStill = false;
 		JSONObject jsonList = new JSONObject(JSONObject.Type.ARRAY);
 		json.AddField( "still", jsonList );
+		int[][] iSentStillKeys = new int[ StaticDataInfo.CHARA_MAX_NUM ][];
 
 		// Each character with unlocked stills adds one entry whose still_id is a comma-joined key
 		// list, e.g. keys 3 and 7 give "3,7".
@@ -69,6 +70,7 @@ public class AdvAutoSaveReceiver : BaseReceiver
 
 				int[] iStillKey = new int[ userData.StillDict[i].Keys.Count ];
 				userData.StillDict[i].Keys.CopyTo( iStillKey, 0 );
+				iSentStillKeys[i] = iStillKey;
 
 				for( int rStill=0 ; rStill<iStillKey.Length ; ++rStill )
 				{
@@ -87,15 +89,7 @@ public class AdvAutoSaveReceiver : BaseReceiver
 			}
 		}
 
-		// All still sets are emptied as soon as the request is built, before the send result is
-		// known.
-		if( bStill )
-		{
-			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
-			{
-				userData.StillDict[i].Clear();
-			}
-		}
+
 
 
 		form.AddField("json", json.ToString());
@@ -108,6 +102,31 @@ public class AdvAutoSaveReceiver : BaseReceiver
 			// On a transport error only m_iError is set to -1, and the response is left unread.
 			m_iError = -1;
 			yield break;
+		}
+
+		if(Applications.Instance.AppUserData.iMovieId == iSentMovieId)
+		{
+			Applications.Instance.AppUserData.iMovieId = 0;
+		}
+
+		if(Applications.Instance.AppUserData.iClearFlag == iSentClearFlag)
+		{
+			Applications.Instance.AppUserData.iClearFlag = 0;
+		}
+
+		// The sent still keys are removed once the request has been delivered.
+		if( bStill )
+		{
+			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
+			{
+				if( iSentStillKeys[i] != null )
+				{
+					foreach( int iKey in iSentStillKeys[i] )
+					{
+						userData.StillDict[i].Remove( iKey );
+					}
+				}
+			}
 		}
 	}
 	

@@ -197,9 +197,12 @@ public class AdvTests
 
 	// A3: the character select offers the characters of the command group; the one picked (here the
 	// second) gets her route, the prologue ends, the closeness grows by her points; her route's end
-	// records her clear and shows its popup, whose Top button goes home.
-	[Fact]
-	public void ThePickedCharactersRoutePlaysToItsEnd()
+	// records her clear (also when its auto-save first fails to reach the server and is sent again
+	// after the error's OK) and shows its popup, whose Top button goes home.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ThePickedCharactersRoutePlaysToItsEnd(bool offlineAtTheClear)
 	{
 		GameHost host = At(2, "start");
 		TapUntil(host, "The sun is setting.");
@@ -215,6 +218,15 @@ public class AdvTests
 		TapUntil(host, "m_TextLabal: This road is quiet. I like it.");
 		AppUserData user = Applications.Instance.AppUserData;
 		Assert.Equal((1, 1, 3, false, 10), (user.iCharId, user.iChapterId, user.iSceneId, user.bPrologueFlag, user.iIntimacyAll));
+		if (offlineAtTheClear) {
+			TapUntil(host, "m_TextLabal: Maybe we can walk here again.");
+			IWebProxy server = WWW.Proxy;
+			WWW.Proxy = new Unreachable(server, "save/set_auto/");
+			host.Exec(Tap);
+			Assert.True(host.RunUntil(() => host.Show().Contains("エラーコードは、-1です。")));
+			WWW.Proxy = server;
+			Play.Do(host, "tap OkDialogSetWindow.OnClickOk");
+		}
 		TapUntil(host, "m_uiLabelInfo: Rin's story is over. Her voice part is next.");
 		Assert.Contains("m_uiLabelSerif0: See you again. (Rin)", host.Show());
 		Assert.Equal(1, (int)Play.Account()["AlbumState"][1]["m_Clear"]["1"]);
