@@ -63,11 +63,13 @@ public class AdvCharaManager : SingletonMonoBehaviour<AdvCharaManager>
 			tCache[tName].time = Time.realtimeSinceStartup;
 		}else{
 			Texture2D[] tData = new Texture2D[1];
-			// A miss loads from the asset bundle and caches whatever comes back, even a null
-			// texture, so a failed load stays cached as null under that name until it is evicted.
+			// A miss loads from the asset bundle and caches the result only when a texture came
+			// back, so a failed load is tried again on the next request for that name.
 			yield return StartCoroutine(AssetBundleManager.Load<Texture2D>(tName, tData, false, false));
 			tTexture = tData[0];
-			AddCache(tName, tTexture, tCache, tMax);
+			if(tTexture != null){
+				AddCache(tName, tTexture, tCache, tMax);
+			}
 		}
 
 		if(tOutput != null && 0 < tOutput.Length){
