@@ -61,7 +61,7 @@ namespace AdvCommand
 		
 		public virtual eSaveInfoState SetSaveDataInfo(AdvControllerState AdvCntlState, int tIndex, string tBeforeType)
 		{
-			return eSaveInfoState.PLAY;
+			return eSaveInfoState.NO;
 		}
 	}
 }
