@@ -314,7 +314,7 @@ public class AdvController : SingletonMonoBehaviour<AdvController>
 				CommandBase tCommandBase = m_SceneData.GetCommand(i);
 				if( tCommandBase.Type == "ラベル"	&&
 					tCommandBase.Action == "セット" && 
-					tCommandBase.GetLabelJumpLabel() == m_AdvCtrlState.m_strJump)
+					tCommandBase.GetLabel() == m_AdvCtrlState.m_strJump)
 				{
 					m_iCommandCount = i;
 					Debug.Log("ラベルセット = " + tCommandBase.GetLabel());
