@@ -282,6 +282,7 @@ public class AlbumDramaWinManager : AlbumBaseWindow
                             m_DramaList[i].buttonAction.ChangeTexture(ButtonActionColl.eSelectType.NO);
 							m_DramaList[i].uiLabel.text = TableData.AlbumTitleTableDataManager.Instance.GetData(i).strNotOpenTitle;
 							m_DramaList[i].eStateBuy = eState.CLOSE;
+							iSetNum ++;
 						}
 						else
 						{
