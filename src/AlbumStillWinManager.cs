@@ -74,6 +74,7 @@ public class AlbumStillWinManager : AlbumBaseWindow
 	[SerializeField]
 	private FooterButtons m_FooterButton;
 	private int m_iCharaId;	//おきるチェックに使用
+	private int m_iChangeGen;	//キャラ変更の世代
 	private float m_fSizeItemH; //スチル画像のサイズ
 	private float m_fSizeItemW; //スチル画像のサイズ
 
@@ -217,6 +218,7 @@ public class AlbumStillWinManager : AlbumBaseWindow
 		Resources.UnloadUnusedAssets ();
 
 		m_iCharaId = iNum;	//キャラナンバーの保存
+		int iGen = ++m_iChangeGen;
 
 		// Buttons are added or destroyed so that there is exactly one per slot for this character.
 		if(Receiver.m_AlbumCharaInfoList[iNum].m_iStillNum > m_StillList.Count)
@@ -292,6 +294,7 @@ public class AlbumStillWinManager : AlbumBaseWindow
 			Texture2D[] tData = new Texture2D[1];
 			// Each thumbnail is loaded before the next, so slots fill one after another.
 			yield return StartCoroutine (AssetBundleManager.Load<Texture2D> (thumPath, tData));
+			if (iGen != m_iChangeGen) yield break;
 			Texture2D text = tData[0];
 
 			m_StillList[i].m_uiTextre.mainTexture = text;
