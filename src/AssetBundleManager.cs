@@ -66,9 +66,11 @@ public static class AssetBundleManager {
 				}
 				tNextLine = 0;
 			}
-			// The character just before the line break is dropped, which removes a trailing
-			// carriage return from CRLF text.
-			string tLine = tText.Substring( 0, tIndex-1 );
+			// A trailing carriage return before the line break is removed for CRLF text.
+			string tLine = tText.Substring( 0, tIndex );
+			if( tLine.EndsWith( "\r" ) ){
+				tLine = tLine.Substring( 0, tLine.Length-1 );
+			}
 			tText = tText.Substring( tIndex+tNextLine );
 			tIndex = tLine.IndexOf( tSplitText );
 			if( tIndex > 0 ){
@@ -327,6 +329,10 @@ public static class AssetBundleManager {
 				AssetBundle tAssetBundle = tWWW.assetBundle;
 				tWWW.Dispose();
 				tWWW = null;
+				if( tAssetBundle == null ){
+					mLockFlag = false;
+					yield break;
+				}
 				
 				if( tUpdateTimeStamp ){
 					// アセットバンドルのタイムスタンプを更新

@@ -56,20 +56,40 @@ public class StartTests
 		});
 	}
 
-	[Fact]
-	public void FirstLaunchDownloadsAndPlaysSampleVoices()
+	// Also with resource and movie lists served with plain line feeds and no line end after the last line.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void FirstLaunchDownloadsAndPlaysSampleVoices(bool plainLineFeeds)
 	{
-		string device = Play.NewDevice();
-		GameHost host = new GameHost();
-		host.Boot(device);
-		Assert.True(host.RunUntil(() => host.Show().Contains("Asano Mio")));
-		Assert.Equal("LoadingToDL", host.SceneName);
-		Play.Do(host, "tap LoadingToDLScene.OnClickVoicePlayButton 0");
-		Assert.Equal("sv_c0_1", SoundManager.Instance.GetPlayingVoiceName());
-		Play.To(host, "Title");
-		Assert.True(File.Exists(Path.Combine(device, "movie001.mp4")));
-		Assert.True(Caching.IsVersionCached(AssetBundleManager.domainName + "Android/chara_info_manager_csv.unity3d", 1));
-		host.Shutdown();
+		Play.WithData(c => c, data => {
+			if (plainLineFeeds) {
+				string res = Path.Combine(data, "res");
+				string real = new DirectoryInfo(res).LinkTarget;
+				Directory.Delete(res);
+				Directory.CreateDirectory(res);
+				foreach (string file in Directory.GetFiles(real)) {
+					string copy = Path.Combine(res, Path.GetFileName(file));
+					if (file.EndsWith("List.txt")) {
+						File.WriteAllText(copy, File.ReadAllText(file).Replace("\r\n", "\n").TrimEnd('\n'));
+					}
+					else {
+						File.CreateSymbolicLink(copy, file);
+					}
+				}
+			}
+			string device = Play.NewDevice();
+			GameHost host = new GameHost();
+			host.Boot(device);
+			Assert.True(host.RunUntil(() => host.Show().Contains("Asano Mio")));
+			Assert.Equal("LoadingToDL", host.SceneName);
+			Play.Do(host, "tap LoadingToDLScene.OnClickVoicePlayButton 0");
+			Assert.Equal("sv_c0_1", SoundManager.Instance.GetPlayingVoiceName());
+			Play.To(host, "Title");
+			Assert.True(File.Exists(Path.Combine(device, "movie001.mp4")));
+			Assert.True(Caching.IsVersionCached(AssetBundleManager.domainName + "Android/chara_info_manager_csv.unity3d", 1));
+			host.Shutdown();
+		});
 	}
 
 	[Fact]
