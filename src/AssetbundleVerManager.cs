@@ -383,8 +383,8 @@ public class AssetbundleVerManager : SingletonMonoBehaviour<AssetbundleVerManage
 			}
 			else
 			{
-				// Drops the character just before '\n', expecting it to be '\r'.
-				str1 = strBase.Substring (0, offset-1);
+				// Drops a '\r' just before '\n', if there is one.
+				str1 = strBase.Substring (0, offset).TrimEnd( '\r' );
 				// Skips the '\n'. readStr.Length is 1, the same length as "\n".
 				strBase = strBase.Substring (offset + readStr.Length);
 			}
