@@ -71,11 +71,12 @@ public class CommandMovie : AdvCommand.CommandBase
                     return ret;
                 }
 
-                // The log only reports that the managers have finished; the movie steps do not
-                // depend on the result.
-                if (ctrl.WaitForFinish())
+                // The log reports that the managers are still busy; the movie steps wait until
+                // they have finished.
+                if (!ctrl.WaitForFinish())
                 {
                     Debug.Log("-----ムービー再生コマンドで全てのマネージャが完了するのを待つ");
+                    return ret;
                 }
 
                 Screen.orientation = ScreenOrientation.LandscapeLeft;
