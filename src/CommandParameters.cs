@@ -84,6 +84,11 @@ public class CommandParameters : AdvCommand.CommandBase
                 param.Param += iParam;
 
                 TableData.CharaInfoTableData charaInfoTableData = TableData.CharaInfoTableDataManager.Instance.GetData(Applications.Instance.AppUserData.iCharId);
+                if (charaInfoTableData == null)
+                {
+                    ctrl.m_iState = 32;
+                    break;
+                }
                 // Ending slot i sets iClearFlag = 3 - i, so slot 0 gives 3 and slot 2 gives 1.
                 for (int i = 0; i < StaticDataInfo.ENDING_NUM; i++)
                 {
