@@ -108,6 +108,10 @@ public class DataTakeoverCodeInputWinManager : MenuBaseManager
                 StartCoroutine(m_OkDialog.FadeStart(BaseDialogWindow.FadeInOut.IN, 0.2f));
             }
         }
+        else
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     private IEnumerator DialogOkClick(BaseDialogWindow.SelectType type)
