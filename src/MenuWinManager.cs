@@ -403,8 +403,8 @@ public class MenuWinManager : MenuBaseManager
 			bool bOpen = CheckOpenWindows( eMenuType.SERIAL_CODE );
 			if( !bOpen )
 			{
-				// Opens with the receiver fetched in Start, not the one fetched just above.
-				yield return StartCoroutine( m_SerialCodeWinManager.OpenWindow(m_SerialCodeReceiver) );
+				// Opens with the receiver fetched just above.
+				yield return StartCoroutine( m_SerialCodeWinManager.OpenWindow(Receiver) );
 			}
 		}
 		else
