@@ -84,10 +84,10 @@ public class NoticeReceiver : BaseReceiver
 	public override void Reception()
 	{
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		// This checks only for a null reference, unlike the other receivers' truthiness check, so
-		// a reply that parses as a non-object still reaches the error_code read.
-		if ((object)jSONObject == null)
+		// A reply that is not an object holding error_code is treated as a failed request.
+		if ((object)jSONObject == null || jSONObject.GetField("error_code") == null)
 		{
+			m_iError = -1;
 			return;
 		}
 		m_iError = (int)jSONObject.GetField("error_code").n;
