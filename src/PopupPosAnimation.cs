@@ -18,6 +18,8 @@ public class PopupPosAnimation : MonoBehaviour
 	};
 	
 	private TweenPosition[] m_TweenPos;
+	// timescale補正前の再生時間
+	private float[] m_BaseDuration;
 	
 	// アニメ再生終わり  スタートで落として　エンドで建てる
 	private bool m_bIsEnd;		// アニメの終了判定
@@ -29,6 +31,11 @@ public class PopupPosAnimation : MonoBehaviour
 	private void Awake()
 	{
 		m_TweenPos = gameObject.GetComponents<TweenPosition>();
+		m_BaseDuration = new float[ m_TweenPos.Length ];
+		for( int i = 0; i < m_TweenPos.Length; i++ )
+		{
+			m_BaseDuration[ i ] = m_TweenPos[ i ].duration;
+		}
 	}
 	
 	/// <summary>
@@ -59,14 +66,15 @@ public class PopupPosAnimation : MonoBehaviour
 		//上書きの時間が指定されていたらアサインする
 		if( fTime > 0f )
 		{
-			m_TweenPos[ (int)FadeType ].duration = fTime;
+			m_BaseDuration[ (int)FadeType ] = fTime;
 		}
+		m_TweenPos[ (int)FadeType ].duration = m_BaseDuration[ (int)FadeType ];
 		//アニメーション用の時間がtimescaleで動かないので足す
 		if( Time.timeScale > 1f )
 		{
-			// Same rule as in the alpha animation: the duration is divided by time scales above 1
-			// and the change stays on the tween.
-			m_TweenPos[ (int)FadeType ].duration = m_TweenPos[ (int)FadeType ].duration / Time.timeScale;
+			// Same rule as in the alpha animation: the duration is divided by time scales above 1,
+			// starting from the unscaled duration on every call.
+			m_TweenPos[ (int)FadeType ].duration = m_BaseDuration[ (int)FadeType ] / Time.timeScale;
 		}
 		
 		m_TweenPos[ (int)FadeType ].Play( true );
