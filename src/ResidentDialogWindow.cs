@@ -64,8 +64,9 @@ public class ResidentDialogWindow : BaseDialogWindow {
 		m_strSendName				= strSendName;
 		m_Callback	= tCallback;
 
-		// Only the title group is hidden, and the message is written to m_uiLabelInfo, so the
-		// no-title layout from the prefab or an earlier call stays in use.
+		// The title group is hidden and the no-title group shown, and the message is written to
+		// m_uiLabelInfo, so the no-title layout is used.
+		m_NoTitleObject.SetActive( true );
 		m_TitleObject.SetActive( false );
 
 		this.gameObject.SetActive( true );
