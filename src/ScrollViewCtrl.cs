@@ -49,6 +49,8 @@ public class ScrollViewCtrl : MonoBehaviour {
 
 	private BoxCollider[] m_BurrnerBoxCollider = new BoxCollider[BURNER_MAX];
 
+	private int[] m_SlotLoadSeq = new int[BURNER_MAX];
+
 	private bool bStart;
 
 	/// <summary>
@@ -431,8 +433,13 @@ public class ScrollViewCtrl : MonoBehaviour {
 				Num = m_iBurnerNum + Num;
 			}
 
+			int tSeq = ++m_SlotLoadSeq[wrapId];
 			Texture2D[] tTexture = new Texture2D[1];
 			yield return StartCoroutine(LoadFromCache(m_EventDataSet[Num].BannerName, tTexture, m_TextureCache, m_TextureCacheMax));
+			if (tSeq != m_SlotLoadSeq[wrapId])
+			{
+				yield break;
+			}
 			uiTexture.mainTexture = tTexture[0];
 
             uiLabel.text = " ";
