@@ -457,6 +457,12 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 			yield return null;
 		}
 		
+		if (tBgmTrack.fadeType == 1) 
+		{
+			tBgmTrack.fadeCoroutine = null;
+			tBgmTrack.fadeType = 0;
+		}
+		
 		//鳴らしているＢＧＭのクリップが停止用に指定されたクリップなら停止する
 		//もし停止予定ではない別のＢＧＭが鳴っていたら停止しない
 		if (tBgmTrack.fadeType == -1) 
