@@ -107,7 +107,7 @@ public class StartSelectReceiver : BaseReceiver {
 					// entry, but only the dictionary is filled; the list stays empty.
 					for(int i = 0; i < StaticDataInfo.CHARA_MAX_NUM; i++){
 						// データがなければ初期化してからエントリー
-						var tmp = new CharaClearInfo(i, false);
+						var tmp = new CharaClearInfo(i + StaticDataInfo.CHARA_OFFSET_RECEIVER, false);
 						m_CharaClearDic.Add(i, tmp);
 					}
 				}
