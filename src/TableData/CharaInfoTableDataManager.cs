@@ -73,8 +73,8 @@ namespace TableData
 		{
 			foreach( KeyValuePair<int, CharaInfoTableData> kvp in m_Data )
 			{
-				// Throws if an entry has a null character name.
-				if( kvp.Value.strCharaName.IndexOf( strName ) > -1 )
+				// Needs an exact match on the character name.
+				if( kvp.Value.strCharaName == strName )
 				{
 					return kvp.Value.iId;
 				}
