@@ -129,7 +129,7 @@ namespace TableData
 				n0			+= strWord.Length;
 
 				string strData	= strBase.Substring( 0, n0 );
-				strBase			= strBase.Substring( n0+2 );
+				strBase			= strBase.Substring( Math.Min( n0+2, strBase.Length ) );
 				
 				// A row of only commas gives n0 equal to the column count, so blank rows are
 				// skipped.
