@@ -85,9 +85,9 @@ public class TopToHomeScene : BaseScene
 		//サーバーからのOS情報取得
 		TopReceiver Receiver = new TopReceiver();
 		yield return StartCoroutine( SingletonMonoBehaviour<ServerManager>.Instance.SendAndReceive( Receiver ) );
-		// After the first try, 1000 is accepted like 200. Any other code retries with no limit
+		// Any code other than 200 retries with no limit
 		// until the server answers 200.
-		if( Receiver.iError != 200 && Receiver.iError != 1000 )
+		if( Receiver.iError != 200 )
 		{
 			while( Receiver.iError != 200 )
 			{
