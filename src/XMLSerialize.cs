@@ -55,6 +55,7 @@ public class XMLSerialize
 			if (tXml == null)
 			{
 				Debug.LogWarning("Xml Load Error FileName = " + tName);
+				yield break;
 			}
 			
 			XmlSerializer	tSerializer = new XmlSerializer(tType);
