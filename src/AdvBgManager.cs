@@ -97,7 +97,7 @@ public class AdvBgManager : SingletonMonoBehaviour<AdvBgManager>
 		int														tMax		// Textureのキャッシュ最大値
 	)
 	{
-		// Stays null if the load yields nothing, and that null is both cached and returned.
+		// Stays null if the load yields nothing; that null is returned but not cached.
 		Texture2D	tTexture = null;
 
 		if(  tCache.ContainsKey( tName ) == true  )
@@ -125,7 +125,10 @@ public class AdvBgManager : SingletonMonoBehaviour<AdvBgManager>
 			tTexture = tData[0];
 
 			// 入れ込んでおく.
-			AddCache( tName, tTexture, tCache, tMax );
+			if( tTexture != null )
+			{
+				AddCache( tName, tTexture, tCache, tMax );
+			}
 		}
 
 		// Output goes through a one-element array because a coroutine cannot return a value.

@@ -123,13 +123,16 @@ public class AdvStillManager : SingletonMonoBehaviour<AdvStillManager>
 		{
 			// キャッシュされていないので読み込む
 			Texture2D[] tData = new Texture2D[1] {null};
-			// The loader writes its result into tData[0]; a failed load leaves null, and that null
-			// is still cached under tName.
+			// The loader writes its result into tData[0]; a failed load leaves null, which is not
+			// cached, so the next request tries the load again.
 			yield return StartCoroutine(AssetBundleManager.Load<Texture2D>(tName, tData ,false, false));
 			tTexture = tData[0];
 			
 			// キャッシュに登録
-			AddCache(tName, tTexture, tCache, tMax);
+			if (tTexture != null)
+			{
+				AddCache(tName, tTexture, tCache, tMax);
+			}
 		}
 
 		// テクスチャ返却

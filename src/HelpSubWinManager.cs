@@ -93,9 +93,11 @@ public class HelpSubWinManager : MonoBehaviour {
 			yield return StartCoroutine(AssetBundleManager.Load<Texture2D>(tName, tData));
 			tTexture = tData[0];
 
-			// The loaded texture is cached even if it is null, so a later hit returns that null
-			// without trying the load again.
-			AddCache(tName, tTexture, tCache, tMax);
+			// A null texture from a failed load is not cached, so the load is tried again later.
+			if (tTexture != null)
+			{
+				AddCache(tName, tTexture, tCache, tMax);
+			}
 		}
 
 		if(tOutput != null && tOutput.Length > 0)

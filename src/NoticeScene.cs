@@ -72,7 +72,10 @@ public class NoticeScene : BaseScene
             tTexture = tData[0];
 
             // キャッシュに追加
-            AddCache(tName, tTexture, tCache, tMax);
+            if (tTexture != null)
+            {
+                AddCache(tName, tTexture, tCache, tMax);
+            }
         }
 
         // 出力

@@ -76,7 +76,10 @@ public class ScrollViewCtrl : MonoBehaviour {
 			Texture2D[] tData = new Texture2D[1];
 			yield return StartCoroutine(AssetBundleManager.Load<Texture2D>(tName, tData, false, false));
 			tTexture = tData[0];
-			AddCache(tName, tTexture, tCache, tMax);
+			if (tTexture != null)
+			{
+				AddCache(tName, tTexture, tCache, tMax);
+			}
 		}
 
 		// Coroutines cannot return values, so the texture is passed out through element 0; a null
