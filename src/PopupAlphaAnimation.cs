@@ -18,6 +18,8 @@ public class PopupAlphaAnimation : MonoBehaviour
 	};
 
 	protected TweenAlpha[] tweenAlphaFade;
+	// timescale補正前の再生時間
+	private float[] m_BaseDuration;
 	private UISprite uiSpriteBase;
 	private UITexture uiTextBase;
 
@@ -31,6 +33,11 @@ public class PopupAlphaAnimation : MonoBehaviour
 	public void Awake()
 	{
 		tweenAlphaFade = gameObject.GetComponents<TweenAlpha>();
+		m_BaseDuration = new float[ tweenAlphaFade.Length ];
+		for( int i = 0; i < tweenAlphaFade.Length; i++ )
+		{
+			m_BaseDuration[ i ] = tweenAlphaFade[ i ].duration;
+		}
 		uiSpriteBase = gameObject.GetComponent<UISprite>();
 		uiTextBase = gameObject.GetComponent<UITexture>();
 	}
@@ -61,14 +68,15 @@ public class PopupAlphaAnimation : MonoBehaviour
 		//上書きの時間が指定されていたらアサインする
 		if( fTime > 0f )
 		{
-			tweenAlphaFade[ (int)FadeType ].duration = fTime;
+			m_BaseDuration[ (int)FadeType ] = fTime;
 		}
+		tweenAlphaFade[ (int)FadeType ].duration = m_BaseDuration[ (int)FadeType ];
 		//アニメーション用の時間がtimescaleで動かないので足す
 		if( Time.timeScale > 1f )
 		{
 			// With a time scale above 1 the duration is divided, e.g. 0.4 s at timeScale 2 becomes
-			// 0.2 s; the new value stays on the tween and will be divided again next time.
-			tweenAlphaFade[ (int)FadeType ].duration = tweenAlphaFade[ (int)FadeType ].duration / Time.timeScale;
+			// 0.2 s, starting from the unscaled duration on every call.
+			tweenAlphaFade[ (int)FadeType ].duration = m_BaseDuration[ (int)FadeType ] / Time.timeScale;
 		}
 
 		tweenAlphaFade[ (int)FadeType ].Play( true );
