@@ -65,14 +65,14 @@ public class CommandConditionalBranch : AdvCommand.CommandBase
                     }
                 }
 
-                // Looked up from the selected character id; GetData for an unset id is not guarded
-                // here.
+                // Looked up from the selected character id; with none selected (GetData gives null)
+                // no parameter is an ending parameter.
                 TableData.CharaInfoTableData charaInfoTableData = TableData.CharaInfoTableDataManager.Instance.GetData(Applications.Instance.AppUserData.iCharId);
 
                 bool isEndingPram = false;
                 // Starts at 1, so entry 0 of strEndingName is never treated as an ending
                 // parameter.
-                for (int i = 1; i < StaticDataInfo.ENDING_NUM; i++)
+                for (int i = 1; charaInfoTableData != null && i < StaticDataInfo.ENDING_NUM; i++)
                 {
                     if (param.Name == charaInfoTableData.strEndingName[i])
                     {

@@ -19,12 +19,12 @@ public class AdvRuleTests
 	}
 
 	// On Mio's route at a label of chapter 2 scene 1, as a label jump from another scene leaves it.
-	static GameHost At(string label)
+	static GameHost At(string label, int chara = 0)
 	{
 		GameHost host = Player();
 		Applications.Instance.ADVStartInit();
 		AppUserData user = Applications.Instance.AppUserData;
-		(user.iCharId, user.iVoiceDramaId, user.eVoiceStartSelect) = (0, 1, AppUserData.eSelect.YES);
+		(user.iCharId, user.iVoiceDramaId, user.eVoiceStartSelect) = (chara, 1, AppUserData.eSelect.YES);
 		(user.ScriptInfoSelect[0].iChapterId, user.ScriptInfoSelect[0].iSceneId, user.ScriptInfoSelect[0].strLabelId) = (2, 1, label);
 		Applications.Instance.SendMessage("SceneJump", SceneID.GAME_TO_ADV);
 		Play.To(host, "GameToADV");
@@ -78,11 +78,14 @@ public class AdvRuleTests
 		host.Shutdown();
 	}
 
-	// A jump back to an earlier label of the scene runs the part again.
-	[Fact]
-	public void AJumpBackRunsThePartAgain()
+	// A jump back to an earlier label of the scene runs the part again; its parameter counts the
+	// rounds also before a character is picked.
+	[Theory]
+	[InlineData(0)]
+	[InlineData(-1)]
+	public void AJumpBackRunsThePartAgain(int chara)
 	{
-		GameHost host = At("lap");
+		GameHost host = At("lap", chara);
 		Play.TapUntil(host, "m_TextLabal: Two rounds done.");
 		List<string> log = Applications.Instance.messageLog;
 		Assert.Equal(new[] { "Asano Mio\nRound we go.", "Asano Mio\nRound we go.", "Asano Mio\nTwo rounds done." }, log.Skip(log.Count - 3));
