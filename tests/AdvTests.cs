@@ -1,4 +1,4 @@
-// Scenario jobs A1-A7, A11, A13, A14: the scenario data (Chapter001_Scene001-003) played through the
+// The scenario jobs: the scenario data (Chapter001_Scene001-003) played through the
 // host from scene 0, against the server stand-in.
 using System;
 using System.IO;
@@ -73,7 +73,7 @@ public class AdvTests
 		return line == null ? null : line.Substring(name.Length + 2);
 	}
 
-	// A1: the prologue from the title card: name tags, name box, ruby, characters, voice, SE, effects,
+	// The prologue from the title card: name tags, name box, ruby, characters, voice, SE, effects,
 	// a still and a movie recorded on the server, a looping BGM, a jump over a line, a choice, a voice
 	// drama and back, the jump to the next scene and its character select.
 	[Fact]
@@ -170,7 +170,7 @@ public class AdvTests
 		}
 	}
 
-	// A2: the choice auto-saves at itself, then the picked one (confirmed in its dialog) runs its
+	// The choice auto-saves at itself, then the picked one (confirmed in its dialog) runs its
 	// branch and adds its points.
 	[Theory]
 	[InlineData(0, "The park it is. I will race you!", 30)]
@@ -195,7 +195,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A3: the character select offers the characters of the command group; the one picked (here the
+	// The character select offers the characters of the command group; the one picked (here the
 	// second) gets her route, the prologue ends, the closeness grows by her points; her route's end
 	// records her clear (also when its auto-save first fails to reach the server and is sent again
 	// after the error's OK) and shows its popup, whose Top button goes home.
@@ -247,7 +247,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A4: the backlog lists the messages so far with their speakers, and only the last 50.
+	// The backlog lists the messages so far with their speakers, and only the last 50.
 	[Fact]
 	public void TheBacklogListsTheLastFiftyMessages()
 	{
@@ -271,7 +271,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A5: skip (confirmed) runs the text by itself; the menu pauses it and its close resumes it; a
+	// Skip (confirmed) runs the text by itself; the menu pauses it and its close resumes it; a
 	// tap stops it, and so does a command that needs the player (the movie); a choice greys it out.
 	[Fact]
 	public void SkipRunsTheTextUntilATapOrTheMovie()
@@ -304,7 +304,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A6: the speed picked in the ADV settings types the next line (its first character at once) at
+	// The speed picked in the ADV settings types the next line (its first character at once) at
 	// half, normal or double speed (40 characters a second), or whole at once; it is saved.
 	[Theory]
 	[InlineData(0, 11)]
@@ -330,7 +330,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A7: return to top asks first (No stays); Yes stops the music and goes home. A second new game
+	// Return to top asks first (No stays); Yes stops the music and goes home. A second new game
 	// in the session plays the bell again and goes past it.
 	[Fact]
 	public void ReturnToTopAsksThenStopsTheMusicAndGoesHome()
@@ -352,7 +352,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A11: the closeness window shows the character's line for the highest step reached (0, 40, 80
+	// The closeness window shows the character's line for the highest step reached (0, 40, 80
 	// of 100); without a character (the prologue) its button is off.
 	[Theory]
 	[InlineData(0, 39, "Mio: We have only just met.")]
@@ -374,7 +374,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A13: the voice part gate sends the player to the voice part screen; starting the (free) part
+	// The voice part gate sends the player to the voice part screen; starting the (free) part
 	// comes back to its voiced lines in voice mode, "don't show" to the unvoiced ones.
 	[Theory]
 	[InlineData(true)]
@@ -404,7 +404,7 @@ public class AdvTests
 		host.Shutdown();
 	}
 
-	// A14: the voice drama plays its voice with its picture and background; pressing the timeline
+	// The voice drama plays its voice with its picture and background; pressing the timeline
 	// pauses it; Next goes back to the scenario after the drama, or to the album it came from (with
 	// the album's character).
 	[Theory]

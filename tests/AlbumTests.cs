@@ -1,4 +1,4 @@
-// Character profiles and album jobs C1-C6: from scene 0 through the host, against the server stand-in.
+// Character profiles and album jobs: from scene 0 through the host, against the server stand-in.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Notices, events and help (jobs M10-M12): from scene 0 through the host, against the server stand-in.
+// Notices, events and help: from scene 0 through the host, against the server stand-in.
 using System;
 using System.IO;
 using System.Linq;

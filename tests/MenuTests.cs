@@ -1,4 +1,4 @@
-// Name entry, footer and menu jobs (S7, M1-M9, M13): from scene 0 through the host, against the server stand-in.
+// Name entry, footer and menu jobs: from scene 0 through the host, against the server stand-in.
 using System;
 using System.IO;
 using System.Linq;

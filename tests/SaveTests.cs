@@ -1,4 +1,4 @@
-// Saving and continuing jobs A8-A10, A12, A15: from scene 0 through the host, against the server stand-in.
+// Saving and continuing: from scene 0 through the host, against the server stand-in.
 using System;
 using System.IO;
 using System.Linq;
@@ -78,7 +78,7 @@ public class SaveTests
 		Play.To(host, "SelectStart");
 	}
 
-	// A8: an empty slot saves at once, a used one asks first; the save carries the place, the stills
+	// An empty slot saves at once, a used one asks first; the save carries the place, the stills
 	// opened since the last save, and leaves the picture of the screen.
 	[Fact]
 	public void SavingToASlotSendsThePlaceAndKeepsAPicture()
@@ -105,7 +105,7 @@ public class SaveTests
 		host.Shutdown();
 	}
 
-	// A9: a slot saved after the first choice resumes at its line with the scene as it was and the
+	// A slot saved after the first choice resumes at its line with the scene as it was and the
 	// points of that choice.
 	[Fact]
 	public void ContinuingFromASlotResumesTheSceneAsItWas()
@@ -148,7 +148,7 @@ public class SaveTests
 			.Where(t => t.mainTexture != null).Select(t => t.mainTexture.name).ToArray();
 	}
 
-	// A10 and A9's auto-save row: the choice auto-saves on the device with its picture, and the row
+	// The choice auto-saves on the device with its picture, and the row
 	// brings the player back to the choice.
 	[Fact]
 	public void TheChoiceAutoSavesAndTheAutoRowReturnsToIt()
@@ -178,7 +178,7 @@ public class SaveTests
 		host.Shutdown();
 	}
 
-	// A12: the special route of two heroines whose special endings are both cleared starts; one with
+	// The special route of two heroines whose special endings are both cleared starts; one with
 	// a single cleared heroine stays shut.
 	[Fact]
 	public void SpecialRouteOfTwoHeroinesWithTheirSpecialClearStarts()
@@ -231,7 +231,7 @@ public class SaveTests
 		Play.WithData(c => c.Replace("\"first_scene_id\": 1,", "\"first_scene_id\": 2,"), data => test(Path.Combine(data, "server", "content.json")));
 	}
 
-	// A15 (and A10's server auto-save): in an event the menu's save goes to event/set_save/ (a
+	// In an event the menu's save goes to event/set_save/ (a
 	// continued event asks before it overwrites); the event continues from it; the ending's clear is
 	// sent with save/set_auto/, and the event's end asks for the chosen heroine's clear text.
 	[Fact]

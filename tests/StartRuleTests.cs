@@ -1,4 +1,4 @@
-// The rules the start jobs S1-S6 rest on: the CSV table parser, the resource and movie lists, the
+// The rules the start jobs rest on: the CSV table parser, the resource and movie lists, the
 // request envelope and its signature, and the error codes ServerManager branches on.
 using System;
 using System.Collections.Generic;

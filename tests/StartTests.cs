@@ -1,4 +1,4 @@
-// Start and account jobs S1-S6: from scene 0 through the host, against the server stand-in.
+// Start and account jobs: from scene 0 through the host, against the server stand-in.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Voice part start select, presents, ticket shop and purchases (jobs C7-C9): from scene 0 through the
+// Voice part start select, presents, ticket shop and purchases: from scene 0 through the
 // host, against the server stand-in (its account state is read from the file it keeps beside the device).
 using System;
 using System.IO;
