@@ -263,7 +263,7 @@ public class AdvStillManager : SingletonMonoBehaviour<AdvStillManager>
 		yield return StartCoroutine(LoadFromCache(strPathName, tTexture, m_TextureCache, m_TextureCacheMax));
 
 		// A null texture from a failed load throws on the width read below.
-		m_StillInfo.StillTexture.mainTexture = (Texture)tTexture[0];
+		m_StillInfo.StillTexture.mainTexture = tTexture[0];
 		// 画像のサイズを取る
 		int tw = m_StillInfo.StillTexture.mainTexture.width;
 		int th = m_StillInfo.StillTexture.mainTexture.height;
@@ -354,7 +354,7 @@ public class AdvStillManager : SingletonMonoBehaviour<AdvStillManager>
 			// In skip mode (timeScale above 1) durations are shortened further: at timeScale 4, a
 			// 2 second move takes 0.5 seconds.
 			if( Time.timeScale > 1f ){
-				fTime = (float)(fTime / Time.timeScale);
+				fTime = fTime / Time.timeScale;
 			}
 			// The target uses the same offset formula as SHOW, so a move ends where SHOW would
 			// have placed the picture.
@@ -371,7 +371,7 @@ public class AdvStillManager : SingletonMonoBehaviour<AdvStillManager>
 		
 			m_bIsSkip = true;
 			if( Time.timeScale > 1f ){
-				fTime = (float)(fTime / Time.timeScale);
+				fTime = fTime / Time.timeScale;
 			}
 			m_fTimeCount = 0;
 			Vector3 vPos = m_StillObj.transform.localPosition;

@@ -125,7 +125,7 @@ public class BaseReceiver
 		// error_code is read only when the text parses to a JSON object, so if it doesn't,
 		// m_iError keeps whatever Send set (for example -1 after a transport error).
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			m_iError = (int)jSONObject.GetField("error_code").n;
 		}
@@ -140,7 +140,7 @@ public class BaseReceiver
 			return string.Empty;
 		}
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			JSONObject field = jSONObject.GetField("maintenance_message");
 			if (field != null)

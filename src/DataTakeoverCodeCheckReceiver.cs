@@ -51,7 +51,7 @@ public class DataTakeoverCodeCheckReceiver : BaseReceiver
 	public override void Reception()
 	{
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			m_iError = (int)jSONObject.GetField("error_code").n;
 			// The code and date are filled in only on success. Otherwise they stay null.

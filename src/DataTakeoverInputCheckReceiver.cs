@@ -48,7 +48,7 @@ public class DataTakeoverInputCheckReceiver : BaseReceiver
 	public override void Reception()
 	{
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			m_iError = (int)jSONObject.GetField("error_code").n;
 			// The name and settings fields are overwritten only when error_code is 200. On any

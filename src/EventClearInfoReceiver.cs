@@ -45,7 +45,7 @@ public class EventClearInfoReceiver : BaseReceiver
 	public override void Reception()
 	{
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			m_iError = (int)jSONObject.GetField("error_code").n;
 			if (m_iError == 200)

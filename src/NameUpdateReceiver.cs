@@ -42,7 +42,7 @@ public class NameUpdateReceiver : BaseReceiver
 	{
 		Debug.LogWarning("取得したユーザー情報:" + m_wwwGetText.text);
 		JSONObject jSONObject = new JSONObject(m_wwwGetText.text);
-		if ((bool)jSONObject)
+		if (jSONObject)
 		{
 			m_iError = (int)jSONObject.GetField("error_code").n;
 		}
