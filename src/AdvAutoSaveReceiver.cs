@@ -91,7 +91,6 @@ public class AdvAutoSaveReceiver : BaseReceiver
 
 
 
-
 		form.AddField("json", json.ToString());
 		
 		m_wwwGetText = new WWW( m_strUrl, form );

@@ -67,10 +67,7 @@ public static class AssetBundleManager {
 				tNextLine = 0;
 			}
 			// A trailing carriage return before the line break is removed for CRLF text.
-			string tLine = tText.Substring( 0, tIndex );
-			if( tLine.EndsWith( "\r" ) ){
-				tLine = tLine.Substring( 0, tLine.Length-1 );
-			}
+			string tLine = tText.Substring( 0, tIndex ).TrimEnd( '\r' );
 			tText = tText.Substring( tIndex+tNextLine );
 			tIndex = tLine.IndexOf( tSplitText );
 			if( tIndex > 0 ){

@@ -85,14 +85,10 @@ public class TopToHomeScene : BaseScene
 		//サーバーからのOS情報取得
 		TopReceiver Receiver = new TopReceiver();
 		yield return StartCoroutine( SingletonMonoBehaviour<ServerManager>.Instance.SendAndReceive( Receiver ) );
-		// Any code other than 200 retries with no limit
-		// until the server answers 200.
-		if( Receiver.iError != 200 )
+		// Any code other than 200 retries with no limit until the server answers 200.
+		while( Receiver.iError != 200 )
 		{
-			while( Receiver.iError != 200 )
-			{
-				yield return StartCoroutine( SingletonMonoBehaviour<ServerManager>.Instance.SendAndReceive( Receiver ) );
-			}
+			yield return StartCoroutine( SingletonMonoBehaviour<ServerManager>.Instance.SendAndReceive( Receiver ) );
 		}
 
 		//表示データ列を生成
