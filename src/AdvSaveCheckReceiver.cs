@@ -66,24 +66,25 @@ public class AdvSaveCheckReceiver : BaseReceiver
 		json.AddField("prologue_flg", m_iPrologueFlag);
 		json.AddField("intimate", m_iIntimate);
 
-		// A pending movie id and clear flag are consumed here as in the auto-save, so whichever
-		// save is sent first carries them.
+		// A pending movie id and clear flag are consumed here as in the auto-save, once the send
+		// succeeds, so whichever save is delivered first carries them.
+		int iSentMovieId = Applications.Instance.AppUserData.iMovieId;
+		int iSentClearFlag = Applications.Instance.AppUserData.iClearFlag;
 		if(Applications.Instance.AppUserData.iMovieId != 0)
 		{
 			json.AddField("movie_id", Applications.Instance.AppUserData.iMovieId);
-			Applications.Instance.AppUserData.iMovieId = 0;
 		}
 
 		if(Applications.Instance.AppUserData.iClearFlag != 0)
 		{
 			json.AddField("clear_id", Applications.Instance.AppUserData.iClearFlag);
-			Applications.Instance.AppUserData.iClearFlag = 0;
 		}
 
 		// 立ち絵
 		bool bStill = false;
 		JSONObject jsonList = new JSONObject(JSONObject.Type.ARRAY);
 		json.AddField( "still", jsonList );
+		int[][] iSentStillKeys = new int[ StaticDataInfo.CHARA_MAX_NUM ][];
 
 		// Still unlocks are packed per character as comma-separated ids under the offset-shifted
 		// character id.
@@ -98,6 +99,7 @@ public class AdvSaveCheckReceiver : BaseReceiver
 
 				int[] iStillKey = new int[ userData.StillDict[i].Keys.Count ];
 				userData.StillDict[i].Keys.CopyTo( iStillKey, 0 );
+				iSentStillKeys[i] = iStillKey;
 
 				for( int rStill=0 ; rStill<iStillKey.Length ; ++rStill )
 				{
@@ -116,15 +118,6 @@ public class AdvSaveCheckReceiver : BaseReceiver
 			}
 		}
 
-		// The still sets are cleared once any were packed, even if this request then fails.
-		if( bStill )
-		{
-			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
-			{
-				userData.StillDict[i].Clear();
-			}
-		}
-
 		form.AddField("json", json.ToString());
 		
 		m_wwwGetText = new WWW( m_strUrl, form );
@@ -134,6 +127,31 @@ public class AdvSaveCheckReceiver : BaseReceiver
 		{
 			m_iError = -1;
 			yield break;
+		}
+
+		if(Applications.Instance.AppUserData.iMovieId == iSentMovieId)
+		{
+			Applications.Instance.AppUserData.iMovieId = 0;
+		}
+
+		if(Applications.Instance.AppUserData.iClearFlag == iSentClearFlag)
+		{
+			Applications.Instance.AppUserData.iClearFlag = 0;
+		}
+
+		// The sent still keys are removed once the request has been delivered.
+		if( bStill )
+		{
+			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
+			{
+				if( iSentStillKeys[i] != null )
+				{
+					foreach( int iKey in iSentStillKeys[i] )
+					{
+						userData.StillDict[i].Remove( iKey );
+					}
+				}
+			}
 		}
 	}
 	

@@ -146,7 +146,7 @@ public class AdvTests
 	}
 
 	// The server out of reach for one API path.
-	class Unreachable : IWebProxy
+	internal class Unreachable : IWebProxy
 	{
 		readonly IWebProxy m_Server;
 		readonly string m_Path;

@@ -105,6 +105,29 @@ public class SaveTests
 		host.Shutdown();
 	}
 
+	// A save that first fails to reach the server keeps the stills it carries for the retry after
+	// the error's OK (here a still the server was not told of when it showed).
+	[Fact]
+	public void ASaveSentAgainStillCarriesItsStills()
+	{
+		GameHost host = Player(Play.NewDevice());
+		ReadTo(host, "The bell! We will be late.");
+		System.Net.IWebProxy server = WWW.Proxy;
+		WWW.Proxy = new AdvTests.Unreachable(server, "save/set_still/");
+		Play.Do(host, "tap AdvUiManager.OnClickScreenButton");
+		Assert.True(host.RunUntil(() => host.Show().Contains("The picture could not be recorded. Try again?")));
+		WWW.Proxy = new AdvTests.Unreachable(server, "save/set/");
+		Run(host, "tap YesNoDialogSetWindow.OnClickNo");
+		ReadTo(host, "The three of us ran to school that day.");
+		Run(host, "tap AdvUiManager.OnClickMenuButton", "tap AdvMenuWinManager.OnClickSaveButton", "tap AdvSaveWinManager.OnClickSaveButton 0");
+		Assert.True(host.RunUntil(() => host.Show().Contains("エラーコードは、-1です。")));
+		WWW.Proxy = server;
+		Run(host, "tap OkDialogSetWindow.OnClickOk");
+		Assert.Contains("m_uiLabelTitleInfo: Saved.", host.Show());
+		Assert.NotNull(Play.Account()["AlbumState"][0]["m_StillDict"]["1"]);
+		host.Shutdown();
+	}
+
 	// A slot saved after the first choice resumes at its line with the scene as it was and the
 	// points of that choice.
 	[Fact]
