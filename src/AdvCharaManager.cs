@@ -229,10 +229,15 @@ public class AdvCharaManager : SingletonMonoBehaviour<AdvCharaManager>
         // UI表示
         m_FadeInfo[iLayer].uiTextureBoby.mainTexture = tBodyTexture;
         m_FadeInfo[iLayer].uiTextureFace.mainTexture = tFaceTexture;
+        // A body or face that failed to load leaves the sizes and the face's place as they were.
+        if (tBodyTexture == null || tFaceTexture == null)
+        {
+            yield break;
+        }
 
         Vector3     vPos = m_FadeInfo[iLayer].uiTextureFace.gameObject.transform.localPosition;
         // The face sits at a local y equal to the body texture's pixel height, for example 600 for
-        // a 600-pixel-tall body. The body texture must be non-null here or this throws.
+        // a 600-pixel-tall body.
         vPos.y = m_FadeInfo[iLayer].uiTextureBoby.mainTexture.height;
         m_FadeInfo[iLayer].uiTextureFace.gameObject.transform.localPosition = vPos;
 

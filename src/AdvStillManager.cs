@@ -262,8 +262,12 @@ public class AdvStillManager : SingletonMonoBehaviour<AdvStillManager>
 		//	キャッシュから取得
 		yield return StartCoroutine(LoadFromCache(strPathName, tTexture, m_TextureCache, m_TextureCacheMax));
 
-		// A null texture from a failed load throws on the width read below.
+		// A null texture from a failed load leaves the picture empty and its size as it was.
 		m_StillInfo.StillTexture.mainTexture = tTexture[0];
+		if (tTexture[0] == null)
+		{
+			yield break;
+		}
 		// 画像のサイズを取る
 		int tw = m_StillInfo.StillTexture.mainTexture.width;
 		int th = m_StillInfo.StillTexture.mainTexture.height;

@@ -145,6 +145,25 @@ public class AdvTests
 		host.Shutdown();
 	}
 
+	// A picture whose asset in the download cache is no picture (here a sound) stays empty, and the
+	// scenario goes on past it.
+	[Theory]
+	[InlineData("still_c0_1")]
+	[InlineData("c0_body")]
+	public void APictureThatFailsToLoadLeavesTheScenarioGoing(string asset)
+	{
+		GameHost host = Play.Home();
+		string path = new Uri(AssetBundleManager.GetUrlOfAssetBundle(asset)).AbsolutePath;
+		string key = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(path)));
+		string cached = Path.Combine(Application.persistentDataPath, "Caching", key, "1");
+		Directory.CreateDirectory(Path.GetDirectoryName(cached));
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "../../../../data/res/volume.wav"), cached, true);
+		NewGame(host);
+		TapUntil(host, "m_TextLabal: The three of us ran to school that day.");
+		Assert.Empty(Engine.Errors);
+		host.Shutdown();
+	}
+
 	// The server out of reach for one API path.
 	internal class Unreachable : IWebProxy
 	{
