@@ -232,28 +232,31 @@ public class HelpSubWinManager : MonoBehaviour {
 					
 					Texture2D texture = tTexture[0];
 					
-					GameObject obj = Instantiate(m_uiTextureObjBase) as GameObject;
-					obj.SetActive(true);
-					obj.name = "BannerObj"+i.ToString();
-					obj.transform.parent = m_ParentObj.transform;
-					Vector3 vPos = obj.transform.localPosition;
-					vPos = Vector3.zero;
-					vPos.y = -FootsizeY;
-					obj.transform.localPosition = vPos;
-					obj.transform.localScale = Vector3.one;
+					// A banner that failed to load is left out.
+					if (texture != null)
+					{
+						GameObject obj = Instantiate(m_uiTextureObjBase) as GameObject;
+						obj.SetActive(true);
+						obj.name = "BannerObj"+i.ToString();
+						obj.transform.parent = m_ParentObj.transform;
+						Vector3 vPos = obj.transform.localPosition;
+						vPos = Vector3.zero;
+						vPos.y = -FootsizeY;
+						obj.transform.localPosition = vPos;
+						obj.transform.localScale = Vector3.one;
 					
-					UITexture uitex = obj.GetComponent<UITexture>();
+						UITexture uitex = obj.GetComponent<UITexture>();
 					
-					uitex.mainTexture = texture;
-					uitex.width = texture.width;
-					uitex.height = texture.height;
-					obj.SetActive(true);
+						uitex.mainTexture = texture;
+						uitex.width = texture.width;
+						uitex.height = texture.height;
+						obj.SetActive(true);
 					
-					m_ObjList.Add(obj);
+						m_ObjList.Add(obj);
 					
-					// Banner spacing uses the texture's own height, so a null texture from the
-					// load would fail here.
-					FootsizeY += texture.height+m_fSpace;
+						// Banner spacing uses the texture's own height.
+						FootsizeY += texture.height+m_fSpace;
+					}
 				}
 				//URLが有るか
 				if (String.IsNullOrEmpty(HelpInfo[i].m_strURL) == false )
@@ -363,14 +366,18 @@ public class HelpSubWinManager : MonoBehaviour {
 				if(string.IsNullOrEmpty(HelpInfo[i].m_strFileName) == false)
 				{
 					yield return StartCoroutine(GetTexture(HelpInfo[i].m_strFileName, tex));
-					tex.width = tex.mainTexture.width;
-					tex.height = tex.mainTexture.height;
-					
-					Vector3 vLocalPos = ( tex as UITexture).gameObject.transform.localPosition;
-					vLocalPos.x = m_fTreeUrlPosX;
-					// vLocalPos is changed but never written back, so the banner's position stays
-					// as the prefab set it.
-					FootsizeYTree += tex.height + m_fSpace;
+					// A banner that failed to load stays empty and takes no room.
+					if (tex.mainTexture != null)
+					{
+						tex.width = tex.mainTexture.width;
+						tex.height = tex.mainTexture.height;
+						
+						Vector3 vLocalPos = ( tex as UITexture).gameObject.transform.localPosition;
+						vLocalPos.x = m_fTreeUrlPosX;
+						// vLocalPos is changed but never written back, so the banner's position stays
+						// as the prefab set it.
+						FootsizeYTree += tex.height + m_fSpace;
+					}
 				
 				}
 				else 

@@ -219,10 +219,14 @@ public class NoticeScene : BaseScene
                     Texture2D[] tTexture = new Texture2D[1];
                     yield return StartCoroutine(LoadFromCache(Receiver.m_NoticeInfoList[i].strInformationFileName, tTexture, m_TextureCache, m_TextureCacheMax));
                     uiText.mainTexture = tTexture[0];
-                    uiText.width = uiText.mainTexture.width;
-                    uiText.height = uiText.mainTexture.height;
-                    // Banner height plus the 10 unit gap moves the next element down.
-                    fLocalSize += uiText.height + m_fAsobi;
+                    // A banner that failed to load stays empty and takes no room.
+                    if (uiText.mainTexture != null)
+                    {
+                        uiText.width = uiText.mainTexture.width;
+                        uiText.height = uiText.mainTexture.height;
+                        // Banner height plus the 10 unit gap moves the next element down.
+                        fLocalSize += uiText.height + m_fAsobi;
+                    }
                 }
                 else
                 {

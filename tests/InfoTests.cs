@@ -32,13 +32,14 @@ public class InfoTests
 		host.Shutdown();
 	}
 
-	// A notice's event button shows only for an event that has opened.
+	// A notice's event button shows only for an event that has opened (also below a banner that is
+	// no picture, which stays empty).
 	[Theory]
-	[InlineData("2020-01-01 00:00:00", true)]
-	[InlineData("3000-01-01 00:00:00", false)]
-	public void ANoticeOffersItsEventOnceItOpens(string openDate, bool offered)
+	[InlineData("2020-01-01 00:00:00", true, "notice001")]
+	[InlineData("3000-01-01 00:00:00", false, "bgm001")]
+	public void ANoticeOffersItsEventOnceItOpens(string openDate, bool offered, string banner)
 	{
-		Play.WithData(c => c.Replace("\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"2020-01-01 00:00:00\"",
+		Play.WithData(c => c.Replace("\"notice001\"", "\"" + banner + "\"").Replace("\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"2020-01-01 00:00:00\"",
 			"\"title\": \"Event now on\",\n      \"start_date\": \"2020-01-01 00:00:00\",\n      \"open_date\": \"" + openDate + "\""), _ => {
 			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump NOTICE");
@@ -150,12 +151,16 @@ public class InfoTests
 		host.Shutdown();
 	}
 
-	// A topic may hold plain entries before its trees: each tree button opens its own tree.
-	[Fact]
-	public void ATreeAfterAPlainEntryOpens()
+	// A topic may hold plain entries before its trees: each tree button opens its own tree (also
+	// when their banners are no pictures: those are left out).
+	[Theory]
+	[InlineData("")]
+	[InlineData("bgm001")]
+	public void ATreeAfterAPlainEntryOpens(string banner)
 	{
-		Play.WithData(c => c.Replace("\"title\": \"Tickets\",\n      \"sub_title\": \"\"", "\"title\": \"Tickets\",\n      \"sub_title\": \"\""
-			+ ", \"text\": \"[000000]Tickets open voice parts.\", \"banner_file_name\": \"\", \"link_title\": \"\", \"link_url\": \"\", \"button_flg\": 0 },\n"
+		Play.WithData(c => c.Replace("\"banner_file_name\": \"\"", "\"banner_file_name\": \"" + banner + "\"")
+			.Replace("\"title\": \"Tickets\",\n      \"sub_title\": \"\"", "\"title\": \"Tickets\",\n      \"sub_title\": \"\""
+			+ ", \"text\": \"[000000]Tickets open voice parts.\", \"banner_file_name\": \"" + banner + "\", \"link_title\": \"\", \"link_url\": \"\", \"button_flg\": 0 },\n"
 			+ "    { \"title\": \"Tickets\", \"sub_title\": \"Free tickets\""), _ => {
 			GameHost host = Play.Home();
 			Play.Do(host, "tap Applications.SceneJump HELP");
