@@ -478,9 +478,10 @@ public class AlbumDramaWinManager : AlbumBaseWindow
 	{
 		//チケット数の表示
 		m_uiLabelTicketNum.text = Applications.Instance.AppUserData.iTicketNum.ToString();
-		// Rows are rebuilt at the same time as the open animation runs, without waiting for them.
-		StartCoroutine(ChangeSelectChara(iNum));
+		// Rows are rebuilt at the same time as the open animation runs, without waiting for them
+		// (on the object activated first, as a coroutine cannot start on an inactive one).
 		gameObject.SetActive(true);
+		StartCoroutine(ChangeSelectChara(iNum));
 		//チケット欄スライドイン
 		StartCoroutine(m_TicketsInOut.FadeStart(PopupPosAnimation.FadeInOut.IN,0f));
 		yield return StartCoroutine(OpenAnimation(eAnimeType.ALL));

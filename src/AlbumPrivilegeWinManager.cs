@@ -162,11 +162,12 @@ public class AlbumPrivilegeWinManager : AlbumBaseWindow
 
 	public override IEnumerator OpenWindow(int iNum)
 	{
-		// Not awaited: ChangeSelectChara finishes all of its work before its first yield, so the
-		// labels are already filled when the open animation starts.
+		// Activated first, as a coroutine cannot start on an inactive object. Not awaited:
+		// ChangeSelectChara finishes all of its work before its first yield, so the labels are
+		// already filled when the open animation starts.
+		this.gameObject.SetActive(true);
 		StartCoroutine(ChangeSelectChara(iNum));
 		m_iCharaId = iNum;
-		this.gameObject.SetActive(true);
 		yield return StartCoroutine(OpenAnimation(AlbumBaseWindow.eAnimeType.ALL));
 	}
 

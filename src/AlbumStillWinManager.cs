@@ -352,10 +352,11 @@ public class AlbumStillWinManager : AlbumBaseWindow
 
 	public override IEnumerator OpenWindow(int iNum)
 	{
-		// Not awaited, so thumbnails keep loading while the open animation plays.
+		// Activated first, as a coroutine cannot start on an inactive object. Not awaited, so
+		// thumbnails keep loading while the open animation plays.
+		gameObject.SetActive(true);
 		StartCoroutine(ChangeSelectChara(iNum));
 
-		gameObject.SetActive(true);
 		yield return StartCoroutine(OpenAnimation(eAnimeType.ALL));
 	}
 

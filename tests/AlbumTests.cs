@@ -17,10 +17,14 @@ public class AlbumTests
 		Assert.True(host.RunUntil(() => receiver.iError == 200));
 	}
 
-	// The album's character page of Mio (0) on the given tab (0 stills, 1 dramas, 2 cast comment).
-	static void Tab(GameHost host, int tab)
+	// The album's character page of Mio (0) on the given tab (0 stills, 1 dramas, 2 cast comment),
+	// the tab's window hidden before it opens if asked.
+	static void Tab(GameHost host, int tab, string hidden = null)
 	{
 		Jump(host, "Album");
+		if (hidden != null) {
+			GameHost.ActiveComponent(hidden).gameObject.SetActive(false);
+		}
 		Play.Do(host, "tap AlbumTopWinManager.OnClickCharaButton 0");
 		host.Wait(3f);
 		if (tab != 0) {
@@ -75,6 +79,7 @@ public class AlbumTests
 		Applications.Instance.StillCommand(0, 1);
 		Assert.True(host.RunUntil(() => Applications.Instance.bIsEndStillReceiver));
 		Jump(host, "Album");
+		GameHost.ActiveComponent("AlbumStillWinManager").gameObject.SetActive(false);
 		Play.Do(host, "tap AlbumTopWinManager.OnClickCharaButton 0");
 		host.Wait(3f);
 		AlbumStillShowWinManager show = (AlbumStillShowWinManager)GameHost.ActiveComponent("AlbumStillShowWinManager");
@@ -96,6 +101,7 @@ public class AlbumTests
 
 	// Mio's first drama is bought (free start), her second passed over: the first replays in the
 	// ADV scene, the second leads to the voice part start select; the locked duo drama does nothing.
+	// The list is filled also when its window was hidden until it opens.
 	[Theory]
 	[InlineData(0, "GameToADV")]
 	[InlineData(1, "VoicePartStartSelect")]
@@ -105,7 +111,7 @@ public class AlbumTests
 		GameHost host = Play.Home();
 		Send(host, new AdvVoiceTicketCheckReceiver(0, 0, 1));
 		Send(host, new AdvVoiceTicketCheckReceiver(0, 1, 0));
-		Tab(host, 1);
+		Tab(host, 1, row == 2 ? "AlbumDramaWinManager" : null);
 		Assert.Contains("Label: Mio voice drama 1", host.Show());
 		Assert.Contains("Label: Mio voice drama 2", host.Show());
 		Play.Do(host, "tap AlbumDramaWinManager.OnClickDramaButton " + row);
@@ -138,15 +144,16 @@ public class AlbumTests
 		host.Shutdown();
 	}
 
-	// The cast comment plays once every drama of the character is bought; until then its button is off.
+	// The cast comment plays once every drama of the character is bought; until then its button is
+	// off. The window is filled also when it was hidden until it opens.
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void TheCastCommentPlaysOnceEveryDramaIsBought(bool allBought)
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void TheCastCommentPlaysOnceEveryDramaIsBought(bool allBought, bool hidden)
 	{
 		GameHost host = Play.Home();
 		Send(host, new AdvVoiceTicketCheckReceiver(new[] { 0, 0 }, new[] { 0, allBought ? 1 : 0 }, 1));
-		Tab(host, 2);
+		Tab(host, 2, hidden ? "AlbumPrivilegeWinManager" : null);
 		Assert.Contains("m_uiLabelInfo: Thank you for listening to Mio.", host.Show());
 		AlbumPrivilegeWinManager privilege = (AlbumPrivilegeWinManager)GameHost.ActiveComponent("AlbumPrivilegeWinManager");
 		Assert.Equal(allBought, Field<BoxCollider>(privilege, "m_CommentBoxCollider").enabled);
