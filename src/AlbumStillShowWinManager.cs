@@ -127,11 +127,12 @@ public class AlbumStillShowWinManager : AlbumBaseWindow
 					{
 						m_bPit = false;
 					}
-					// With fewer than two touches, GetTouch(1) here assumes a touch is still
-					// present; the state moves to RELEASE once one of the fingers ends.
+					// With fewer than two touches one of the fingers has ended, so the state moves
+					// to RELEASE before a touch that is no longer there would be read.
 					if( m_eTwoTapState == eTwoTapState.TAP )
 					{
-						if( Input.GetTouch(0).phase == TouchPhase.Ended ||
+						if( Input.touchCount < 2 ||
+							Input.GetTouch(0).phase == TouchPhase.Ended ||
 							Input.GetTouch(1).phase == TouchPhase.Ended )
 						{
 							m_eTwoTapState = eTwoTapState.RELEASE;
