@@ -998,7 +998,7 @@ internal static class StaticDataURL
 
 		//IOS
 #if UNITY_IOS
-		strPath = "/var/mobile/Containers/Data/Application/Documents";
+		strPath = Application.persistentDataPath;
 #endif
 		//Android
 #if UNITY_ANDROID
