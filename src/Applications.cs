@@ -691,7 +691,7 @@ public class Applications : SingletonMonoBehaviour<Applications>
         // キャッシュに追加
         if (tData[0] != null)
         {
-            m_GlobalDataCache.Add(tName, tData[0]);
+            m_GlobalDataCache[tName] = tData[0];
         }
     }
 
