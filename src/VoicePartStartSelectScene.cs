@@ -343,7 +343,7 @@ public class VoicePartStartSelectScene : BaseScene
 			//自キャラボイス情報だけ取得.
 			for (int i = 0; i < tTable.Count; i++)
 			{
-				if (tTable[i].iScenarioId[voiceData.iCharaId[0]] == m_iId)
+				if (tTable[i].iScenarioId[voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId] == m_iId)
 				{
 					iId = i;
 					break;
@@ -434,7 +434,7 @@ public class VoicePartStartSelectScene : BaseScene
 				//自キャラボイス情報だけ取得.
 				for (int i = 0; i < tTable.Count; ++i)
 				{
-					if (tTable[i].iScenarioId[voiceData.iCharaId[0]] == m_iId)
+					if (tTable[i].iScenarioId[voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId] == m_iId)
 					{
 						iId = i;
 						break;
@@ -477,7 +477,7 @@ public class VoicePartStartSelectScene : BaseScene
 					else
 					{
 						yield return StartCoroutine(
-							DoNotAdvVoiTicketReceiver(voiceData.iCharaId[0], bFree));
+							DoNotAdvVoiTicketReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, bFree));
 					}
 
 				}
@@ -632,7 +632,7 @@ public class VoicePartStartSelectScene : BaseScene
 				}
 				else
 				{
-					yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId[0], 0));
+					yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, 0));
 				}
 			}
 		}
@@ -648,7 +648,7 @@ public class VoicePartStartSelectScene : BaseScene
 			}
 			else
 			{
-				yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId[0], iItemId));
+				yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, iItemId));
 			}
 		}
 	}
