@@ -318,7 +318,8 @@ namespace ADVGameEditorScript
         {
             if (_object[(int)COMMAND_INDEX.POS_X] != null)
             {
-                return (double)(_object[(int)COMMAND_INDEX.POS_X]);
+                // A boxed int stored through Posx is read as well as a double.
+                return Convert.ToDouble(_object[(int)COMMAND_INDEX.POS_X]);
             }
             return 0;
         }
@@ -327,7 +328,7 @@ namespace ADVGameEditorScript
         {
             if (_object[(int)COMMAND_INDEX.POS_Y] != null)
             {
-                return (double)(_object[(int)COMMAND_INDEX.POS_Y]);
+                return Convert.ToDouble(_object[(int)COMMAND_INDEX.POS_Y]);
             }
             return 0;
         }
@@ -407,7 +408,7 @@ namespace ADVGameEditorScript
         //エフェクトレイヤー（表示順番のレイヤーを指定する値）
         public double GetLayer()
         {
-            return (double)(_object[(int)COMMAND_INDEX.LAYER]);
+            return Convert.ToDouble(_object[(int)COMMAND_INDEX.LAYER]);
         }
 
 
@@ -672,6 +673,13 @@ namespace ADVGameEditorScript
                 _object[(int)COMMAND_INDEX.STATUS] = get_status;
             }
 
+            // Branch, effect and other commands keep a value of their own in the WAIT slot (the
+            // second choice's text, the X position, the action level), which stays as given.
+            if (this is CommandBranch || this is CommandEffect || this is CommandOther)
+            {
+                return;
+            }
+
             //Waitはdouble型バグ対策
             if (_object[(int)COMMAND_INDEX.WAIT] == null)
             {
@@ -825,22 +833,21 @@ namespace ADVGameEditorScript
 
         public int Posx
         {
-            // Posx and Posy use slots 7 and 8. GetPosX and GetPosY read slots 8 and 9 for the same
-            // command.
-            get { return (int)_object[(int)COMMAND_INDEX.PARAM_07]; }
-            set { _object[(int)COMMAND_INDEX.PARAM_07] = value; }
+            // Posx, Posy and Layer use the slots that GetPosX, GetPosY and GetLayer read.
+            get { return (int)_object[(int)COMMAND_INDEX.POS_X]; }
+            set { _object[(int)COMMAND_INDEX.POS_X] = value; }
         }
 
         public int Posy
         {
-            get { return (int)_object[(int)COMMAND_INDEX.PARAM_08]; }
-            set { _object[(int)COMMAND_INDEX.PARAM_08] = value; }
+            get { return (int)_object[(int)COMMAND_INDEX.POS_Y]; }
+            set { _object[(int)COMMAND_INDEX.POS_Y] = value; }
         }
 
         public int Layer
         {
-            get { return (int)_object[(int)COMMAND_INDEX.PARAM_09]; }
-            set { _object[(int)COMMAND_INDEX.PARAM_09] = value; }
+            get { return (int)_object[(int)COMMAND_INDEX.LAYER]; }
+            set { _object[(int)COMMAND_INDEX.LAYER] = value; }
         }
     };
 
@@ -1037,8 +1044,7 @@ namespace ADVGameEditorScript
 
         public int Posx
         {
-            // Slot 4 is the WAIT slot. SetObjects always leaves a bool there, so this int unbox
-            // depends on the value having been set after loading.
+            // Slot 4 is the WAIT slot, which SetObjects leaves as given for an effect command.
             get { return (int)_object[(int)COMMAND_INDEX.WAIT]; }
             set { _object[(int)COMMAND_INDEX.WAIT] = value; }
         }
@@ -1093,8 +1099,7 @@ namespace ADVGameEditorScript
         public string Branch01_Label     { get { return (string)_object[(int)COMMAND_INDEX.NAME]; }      set { _object[(int)COMMAND_INDEX.NAME] = value; } }
 
         /// <summary>
-        /// Slot 4 is also where SetObjects writes a bool for WAIT, so this string cast throws on
-        /// commands loaded through the constructor unless the slot is set again.
+        /// Slot 4 is also the WAIT slot, which SetObjects leaves as given for a branch command.
         /// </summary>
         public string Branch02_String    { get { return (string)_object[(int)COMMAND_INDEX.WAIT]; }      set { _object[(int)COMMAND_INDEX.WAIT] = value; } }
         public string Branch02_Label     { get { return (string)_object[(int)COMMAND_INDEX.PARAM_05]; }  set { _object[(int)COMMAND_INDEX.PARAM_05] = value; } }
