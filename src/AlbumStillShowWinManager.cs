@@ -191,6 +191,13 @@ public class AlbumStillShowWinManager : AlbumBaseWindow
 		yield return (StartCoroutine(AssetBundleManager.Load<Texture2D>(strName, tData)));
 		Texture2D text = tData[0];
 		m_StillTexture.mainTexture = text;
+		// A still that failed to load stays empty, locked to portrait.
+		if( text == null )
+		{
+			Screen.orientation = ScreenOrientation.Portrait;
+			m_bRotScreen = false;
+			yield break;
+		}
 
 		// Images at least SCREEN_H-1 wide count as wide: they are first fitted to the portrait
 		// width and may rotate. Narrower images stay at their own size, locked to portrait.

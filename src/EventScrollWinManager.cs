@@ -115,11 +115,14 @@ public class EventScrollWinManager : MonoBehaviour {
 				iSelectNum = i;
 			}
 
-			uiText.height=uiText.mainTexture.height;
-			uiText.width=uiText.mainTexture.width;
+			// A banner that failed to load stays empty and its row keeps the default size.
+			if( uiText.mainTexture!=null ){
+				uiText.height=uiText.mainTexture.height;
+				uiText.width=uiText.mainTexture.width;
+			}
 			// A 256-tall banner lifts its label and buttons by 256 and shrinks the row; with
 			// cellHeight 600 the row takes 344.
-			if( uiText.mainTexture.height==256 ){
+			if( uiText.mainTexture!=null && uiText.mainTexture.height==256 ){
 				for( int j = 0; j < strChild.Length; j++ ){
 					GameObject childObj=obj.transform.FindChild(strChild[j]).gameObject;
 					vPos=childObj.transform.localPosition;

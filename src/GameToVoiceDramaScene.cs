@@ -87,8 +87,12 @@ public class GameToVoiceDramaScene : BaseScene {
 		Texture2D[] tData = new Texture2D[1];
 		yield return StartCoroutine(AssetBundleManager.Load<Texture2D>(dramaData.strCharaFileName, tData, false, false));
 		uiText.mainTexture = (Texture)tData[0];
-		uiText.width = uiText.mainTexture.width;
-		uiText.height = uiText.mainTexture.height;
+		// A picture that failed to load stays empty and keeps its size.
+		if (uiText.mainTexture != null)
+		{
+			uiText.width = uiText.mainTexture.width;
+			uiText.height = uiText.mainTexture.height;
+		}
 
 		//背景
 		uiText = ((Transform)m_WinInOut.transform.FindChild("DramaBg")).GetComponent<UITexture>();

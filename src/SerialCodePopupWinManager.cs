@@ -152,9 +152,13 @@ public class SerialCodePopupWinManager : MenuBaseManager
 
 			//テクスチャセット
 			m_uiTextureBanner.mainTexture = tTexture[0];
-			m_uiTextureBanner.width = m_uiTextureBanner.mainTexture.width;
-			m_uiTextureBanner.height = m_uiTextureBanner.mainTexture.height;
-			m_fSizePosH += m_uiTextureBanner.height + 10.0f;
+			// A banner that failed to load stays empty and takes no room.
+			if( m_uiTextureBanner.mainTexture != null )
+			{
+				m_uiTextureBanner.width = m_uiTextureBanner.mainTexture.width;
+				m_uiTextureBanner.height = m_uiTextureBanner.mainTexture.height;
+				m_fSizePosH += m_uiTextureBanner.height + 10.0f;
+			}
 		}
 
 		if( string.IsNullOrEmpty( m_SerialCodeInfo.m_strDetailComment ) )

@@ -104,8 +104,8 @@ public class SerialCodeScenarioWinManager : MenuBaseManager
 		if( !string.IsNullOrEmpty( strFileName ) )
 		{
 			Texture2D[] tData = new Texture2D[ 1 ];
-			// AssetBundleManager.Load fills tData[0]; the banner size below reads mainTexture, so
-			// a failed load leaves a null texture there.
+			// AssetBundleManager.Load fills tData[0]; a failed load leaves a null texture there,
+			// which stays empty and takes no room.
 			yield return StartCoroutine( AssetBundleManager.Load( strFileName, tData, false, false ) );	//テクスチャ
 			m_uiTextureBanner.mainTexture = tData[ 0 ];	//テクスチャ用バナーにセット
 			// Kept so CloseWindow can clear this bundle from the cache; it stays null when no
@@ -113,10 +113,13 @@ public class SerialCodeScenarioWinManager : MenuBaseManager
 			m_strPath = strFileName;
 
 			//サイズ変更----ちゃんとテクスチャのサイズに合わせる場合はバナー定義するべき
-			m_uiTextureBanner.width = m_uiTextureBanner.mainTexture.width;
-			m_uiTextureBanner.height = m_uiTextureBanner.mainTexture.height;
-			//サイズを足す
-			m_fSizePosY += m_uiTextureBanner.height + 20f;
+			if( m_uiTextureBanner.mainTexture != null )
+			{
+				m_uiTextureBanner.width = m_uiTextureBanner.mainTexture.width;
+				m_uiTextureBanner.height = m_uiTextureBanner.mainTexture.height;
+				//サイズを足す
+				m_fSizePosY += m_uiTextureBanner.height + 20f;
+			}
 		}
 		//説明文
 		if( string.IsNullOrEmpty( SerialInfo.m_strDetail ) )

@@ -24,10 +24,13 @@ public class AdvTests
 	}
 
 	// At a label of chapter 1, as a jump from another scene leaves the player (with that character
-	// and closeness).
-	static GameHost At(int scene, string label, int chara = -1, int closeness = 0, SceneID from = SceneID.NONE)
+	// and closeness, and that asset damaged in the download cache).
+	static GameHost At(int scene, string label, int chara = -1, int closeness = 0, SceneID from = SceneID.NONE, string damaged = null)
 	{
 		GameHost host = Play.Home();
+		if (damaged != null) {
+			Damage(damaged);
+		}
 		Applications.Instance.ADVStartInit();
 		Applications.Instance.NextSceneId = from;
 		AppUserData user = Applications.Instance.AppUserData;
@@ -153,15 +156,21 @@ public class AdvTests
 	public void APictureThatFailsToLoadLeavesTheScenarioGoing(string asset)
 	{
 		GameHost host = Play.Home();
+		Damage(asset);
+		NewGame(host);
+		TapUntil(host, "m_TextLabal: The three of us ran to school that day.");
+		Assert.Empty(Engine.Errors);
+		host.Shutdown();
+	}
+
+	// Puts a sound in the download cache in place of the asset (version 1).
+	internal static void Damage(string asset)
+	{
 		string path = new Uri(AssetBundleManager.GetUrlOfAssetBundle(asset)).AbsolutePath;
 		string key = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(path)));
 		string cached = Path.Combine(Application.persistentDataPath, "Caching", key, "1");
 		Directory.CreateDirectory(Path.GetDirectoryName(cached));
 		File.Copy(Path.Combine(AppContext.BaseDirectory, "../../../../data/res/volume.wav"), cached, true);
-		NewGame(host);
-		TapUntil(host, "m_TextLabal: The three of us ran to school that day.");
-		Assert.Empty(Engine.Errors);
-		host.Shutdown();
 	}
 
 	// The server out of reach for one API path.
@@ -425,20 +434,20 @@ public class AdvTests
 
 	// The voice drama plays its voice with its picture and background; pressing the timeline
 	// pauses it; Next goes back to the scenario after the drama, or to the album it came from (with
-	// the album's character).
+	// the album's character). A picture that is no picture stays empty.
 	[Theory]
-	[InlineData(SceneID.NONE, -1, "GameToADV")]
-	[InlineData(SceneID.ALBUM, 0, "Album")]
-	public void AVoiceDramaPlaysAndGoesBackWhereItCameFrom(SceneID from, int chara, string back)
+	[InlineData(SceneID.NONE, -1, "GameToADV", false)]
+	[InlineData(SceneID.ALBUM, 0, "Album", true)]
+	public void AVoiceDramaPlaysAndGoesBackWhereItCameFrom(SceneID from, int chara, string back, bool damaged)
 	{
-		GameHost host = At(1, "join", chara, 0, from);
+		GameHost host = At(1, "join", chara, 0, from, damaged ? "face_c0" : null);
 		Assert.True(host.RunUntil(() => host.SceneName == "GameToVoiceDrama"));
 		Assert.True(host.RunUntil(() => SoundManager.Instance.IsPlayVoice()));
 		Assert.Equal("drama001", SoundManager.Instance.GetPlayingVoiceName());
 		Assert.Contains("DramaTitleLabel: A short drama", host.Show());
 		Assert.Contains("DramaNameLabel: Asano Mio", host.Show());
 		Component scene = GameHost.ActiveComponent("GameToVoiceDramaScene");
-		Assert.NotNull(scene.transform.FindChild("m_WinInOut/DramaChara").GetComponent<UITexture>().mainTexture);
+		Assert.Equal(damaged, scene.transform.FindChild("m_WinInOut/DramaChara").GetComponent<UITexture>().mainTexture == null);
 		Play.Do(host, "tap TimeLineBarPress.OnPress true");
 		Assert.False(SoundManager.Instance.IsPlayVoice());
 		Play.Do(host, "tap TimeLineBarPress.OnPress false");

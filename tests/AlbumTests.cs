@@ -72,10 +72,16 @@ public class AlbumTests
 		host.Shutdown();
 	}
 
-	[Fact]
-	public void AnUnlockedStillOpensFullScreenAndATapClosesIt()
+	// Also when the picture is no picture (it stays empty).
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AnUnlockedStillOpensFullScreenAndATapClosesIt(bool damaged)
 	{
 		GameHost host = Play.Home();
+		if (damaged) {
+			AdvTests.Damage("still_c0_1");
+		}
 		Applications.Instance.StillCommand(0, 1);
 		Assert.True(host.RunUntil(() => Applications.Instance.bIsEndStillReceiver));
 		Jump(host, "Album");
@@ -90,7 +96,7 @@ public class AlbumTests
 		Play.Do(host, "tap AlbumStillWinManager.OnClickStillButton 0");
 		host.Wait(3f);
 		Assert.True(show.bOpen);
-		Assert.Equal("still_c0_1", texture.mainTexture.name);
+		Assert.Equal(damaged ? null : "still_c0_1", texture.mainTexture?.name);
 		Play.Do(host, "tap AlbumStillShowWinManager.OnClick");
 		host.Wait(3f);
 		Assert.False(show.bOpen);

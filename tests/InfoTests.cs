@@ -50,21 +50,25 @@ public class InfoTests
 		});
 	}
 
-	// Without a save its load button is greyed.
-	[Fact]
-	public void AnEventStartsAtItsFirstChapterAndScene()
+	// Without a save its load button is greyed. A banner that is no picture stays empty.
+	[Theory]
+	[InlineData("event001")]
+	[InlineData("bgm001")]
+	public void AnEventStartsAtItsFirstChapterAndScene(string banner)
 	{
-		GameHost host = Play.Home();
-		Play.Do(host, "tap FooterButtons.OnClickEvent");
-		Play.To(host, "Event");
-		Assert.Contains("InfoLabel: [000000]A special day with everyone.", host.Show());
-		Assert.False(Active("EventObj0").transform.FindChild("LoadButton").GetComponent<BoxCollider>().enabled);
-		Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");
-		Assert.True(host.RunUntil(() => host.SceneName == "GameToADV"));
-		AppUserData user = Applications.Instance.AppUserData;
-		Assert.Equal((1, 1, 1), (user.iChapterId, user.iSceneId, user.iSelectEventId));
-		Assert.Equal(SceneID.EVENT, Applications.Instance.NextSceneId);
-		host.Shutdown();
+		Play.WithData(c => c.Replace("\"event001\"", "\"" + banner + "\""), _ => {
+			GameHost host = Play.Home();
+			Play.Do(host, "tap FooterButtons.OnClickEvent");
+			Play.To(host, "Event");
+			Assert.Contains("InfoLabel: [000000]A special day with everyone.", host.Show());
+			Assert.False(Active("EventObj0").transform.FindChild("LoadButton").GetComponent<BoxCollider>().enabled);
+			Play.Do(host, "tap EventScrollWinManager.OnClickStartButton 0");
+			Assert.True(host.RunUntil(() => host.SceneName == "GameToADV"));
+			AppUserData user = Applications.Instance.AppUserData;
+			Assert.Equal((1, 1, 1), (user.iChapterId, user.iSceneId, user.iSelectEventId));
+			Assert.Equal(SceneID.EVENT, Applications.Instance.NextSceneId);
+			host.Shutdown();
+		});
 	}
 
 	// An event save (event/set_save/) is offered: the dialog's No stays, Yes continues from it.

@@ -275,19 +275,24 @@ public class MenuTests
 		host.Shutdown();
 	}
 
-	[Fact]
-	public void SerialScenarioCodeStartsTheBonusScenario()
+	// Also when its banner and title are no pictures (they stay empty).
+	[Theory]
+	[InlineData("serial_banner002", "serial_title002")]
+	[InlineData("bgm001", "bgm001")]
+	public void SerialScenarioCodeStartsTheBonusScenario(string banner, string title)
 	{
-		GameHost host = Play.Home();
-		EnterSerial(host, 1, "STORY-2024");
-		Assert.Contains("[000000]Enter a code to open a special story.", host.Show());
-		Play.Do(host, "tap SerialCodeScenarioWinManager.OnClickDecisionButton");
-		Play.To(host, "GameToADV");
-		Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: ")));
-		Assert.True(User.bSerialCodeFlag);
-		Assert.Equal(new[] { 2, 1 }, new[] { User.iChapterId, User.iSceneId });
-		Assert.Equal("[000000]You finished the special story.", User.strScenarioEndInfo);
-		host.Shutdown();
+		Play.WithData(c => c.Replace("\"serial_banner002\"", "\"" + banner + "\"").Replace("\"serial_title002\"", "\"" + title + "\""), _ => {
+			GameHost host = Play.Home();
+			EnterSerial(host, 1, "STORY-2024");
+			Assert.Contains("[000000]Enter a code to open a special story.", host.Show());
+			Play.Do(host, "tap SerialCodeScenarioWinManager.OnClickDecisionButton");
+			Play.To(host, "GameToADV");
+			Assert.True(host.RunUntil(() => host.Show().Contains("m_TextLabal: ")));
+			Assert.True(User.bSerialCodeFlag);
+			Assert.Equal(new[] { 2, 1 }, new[] { User.iChapterId, User.iSceneId });
+			Assert.Equal("[000000]You finished the special story.", User.strScenarioEndInfo);
+			host.Shutdown();
+		});
 	}
 
 	// A reading from the device; with the service off the last reading stays; a failed start clears it.
