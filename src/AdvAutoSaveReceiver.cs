@@ -53,7 +53,6 @@ public class AdvAutoSaveReceiver : BaseReceiver
 		}
 
 		// 立ち絵
-		bool bStill = false;
 		JSONObject jsonList = new JSONObject(JSONObject.Type.ARRAY);
 		json.AddField( "still", jsonList );
 		int[][] iSentStillKeys = new int[ StaticDataInfo.CHARA_MAX_NUM ][];
@@ -84,8 +83,6 @@ public class AdvAutoSaveReceiver : BaseReceiver
 				jsonChara.AddField( "char_id", i + StaticDataInfo.CHARA_OFFSET_RECEIVER );
 				jsonChara.AddField( "still_id", strStill );
 				jsonList.Add( jsonChara );
-
-				bStill = true;
 			}
 		}
 
@@ -103,27 +100,33 @@ public class AdvAutoSaveReceiver : BaseReceiver
 			yield break;
 		}
 
-		if(Applications.Instance.AppUserData.iMovieId == iSentMovieId)
+		ClearSent( iSentMovieId, iSentClearFlag, iSentStillKeys );
+	}
+
+	/// <summary>
+	/// Once a save or auto-save has been delivered: resets the movie id and clear flag it sent
+	/// (unless another came meanwhile) and removes the still keys it sent.
+	/// </summary>
+	public static void ClearSent( int iSentMovieId, int iSentClearFlag, int[][] iSentStillKeys )
+	{
+		AppUserData userData = Applications.Instance.AppUserData;
+		if(userData.iMovieId == iSentMovieId)
 		{
-			Applications.Instance.AppUserData.iMovieId = 0;
+			userData.iMovieId = 0;
 		}
 
-		if(Applications.Instance.AppUserData.iClearFlag == iSentClearFlag)
+		if(userData.iClearFlag == iSentClearFlag)
 		{
-			Applications.Instance.AppUserData.iClearFlag = 0;
+			userData.iClearFlag = 0;
 		}
 
-		// The sent still keys are removed once the request has been delivered.
-		if( bStill )
+		for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
 		{
-			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
+			if( iSentStillKeys[i] != null )
 			{
-				if( iSentStillKeys[i] != null )
+				foreach( int iKey in iSentStillKeys[i] )
 				{
-					foreach( int iKey in iSentStillKeys[i] )
-					{
-						userData.StillDict[i].Remove( iKey );
-					}
+					userData.StillDict[i].Remove( iKey );
 				}
 			}
 		}

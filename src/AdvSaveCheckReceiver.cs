@@ -81,7 +81,6 @@ public class AdvSaveCheckReceiver : BaseReceiver
 		}
 
 		// 立ち絵
-		bool bStill = false;
 		JSONObject jsonList = new JSONObject(JSONObject.Type.ARRAY);
 		json.AddField( "still", jsonList );
 		int[][] iSentStillKeys = new int[ StaticDataInfo.CHARA_MAX_NUM ][];
@@ -113,8 +112,6 @@ public class AdvSaveCheckReceiver : BaseReceiver
 				jsonChara.AddField( "char_id", i + StaticDataInfo.CHARA_OFFSET_RECEIVER );
 				jsonChara.AddField( "still_id", strStill );
 				jsonList.Add( jsonChara );
-
-				bStill = true;
 			}
 		}
 
@@ -129,30 +126,7 @@ public class AdvSaveCheckReceiver : BaseReceiver
 			yield break;
 		}
 
-		if(Applications.Instance.AppUserData.iMovieId == iSentMovieId)
-		{
-			Applications.Instance.AppUserData.iMovieId = 0;
-		}
-
-		if(Applications.Instance.AppUserData.iClearFlag == iSentClearFlag)
-		{
-			Applications.Instance.AppUserData.iClearFlag = 0;
-		}
-
-		// The sent still keys are removed once the request has been delivered.
-		if( bStill )
-		{
-			for( int i=0 ; i<StaticDataInfo.CHARA_MAX_NUM; ++i )
-			{
-				if( iSentStillKeys[i] != null )
-				{
-					foreach( int iKey in iSentStillKeys[i] )
-					{
-						userData.StillDict[i].Remove( iKey );
-					}
-				}
-			}
-		}
+		AdvAutoSaveReceiver.ClearSent( iSentMovieId, iSentClearFlag, iSentStillKeys );
 	}
 	
 }
