@@ -343,7 +343,7 @@ public class VoicePartStartSelectScene : BaseScene
 			//自キャラボイス情報だけ取得.
 			for (int i = 0; i < tTable.Count; i++)
 			{
-				if (tTable[i].iScenarioId[voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId] == m_iId)
+				if (tTable[i].iScenarioId[GetFirstCharaId(voiceData)] == m_iId)
 				{
 					iId = i;
 					break;
@@ -434,7 +434,7 @@ public class VoicePartStartSelectScene : BaseScene
 				//自キャラボイス情報だけ取得.
 				for (int i = 0; i < tTable.Count; ++i)
 				{
-					if (tTable[i].iScenarioId[voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId] == m_iId)
+					if (tTable[i].iScenarioId[GetFirstCharaId(voiceData)] == m_iId)
 					{
 						iId = i;
 						break;
@@ -477,7 +477,7 @@ public class VoicePartStartSelectScene : BaseScene
 					else
 					{
 						yield return StartCoroutine(
-							DoNotAdvVoiTicketReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, bFree));
+							DoNotAdvVoiTicketReceiver(GetFirstCharaId(voiceData), bFree));
 					}
 
 				}
@@ -487,6 +487,12 @@ public class VoicePartStartSelectScene : BaseScene
 		}
 
 		StartCoroutine(SceneJump(nextId));
+	}
+
+	// The row's first character; a row that names none stands for the player's own, as in Start.
+	private int GetFirstCharaId(TableData.VoiceStartSelectSerifTableData voiceData)
+	{
+		return voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId;
 	}
 
 	//演出非表示用レシーバー
@@ -632,7 +638,7 @@ public class VoicePartStartSelectScene : BaseScene
 				}
 				else
 				{
-					yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, 0));
+					yield return StartCoroutine(VoiceReceiver(GetFirstCharaId(voiceData), 0));
 				}
 			}
 		}
@@ -648,7 +654,7 @@ public class VoicePartStartSelectScene : BaseScene
 			}
 			else
 			{
-				yield return StartCoroutine(VoiceReceiver(voiceData.iCharaId.Length > 0 ? voiceData.iCharaId[0] : m_App.AppUserData.iCharId, iItemId));
+				yield return StartCoroutine(VoiceReceiver(GetFirstCharaId(voiceData), iItemId));
 			}
 		}
 	}
